@@ -1,0 +1,14 @@
+namespace ETModel
+{
+    /// <summary>
+    /// Hands the creation GamerInfo to Gamer.Awake.
+    /// </summary>
+    [ObjectSystem]
+    public class GamerAwakeSystem : AwakeSystem<Gamer, GamerInfo>
+    {
+        public override void Awake(Gamer self, GamerInfo a)
+        {
+            self.Awake(a);
+        }
+    }
+}
