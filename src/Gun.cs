@@ -1,4 +1,5 @@
 using UnityEngine;
+using ETModel;
 
 /// <summary>
 /// Shows the bullet gun and fires it. Only the locally controlled gun reads input, sets its color

@@ -42,7 +42,7 @@ public class NewUIActorMove : MonoBehaviour, IPointerUpHandler, IPointerDownHand
     {
         // Skips detaching once the messaging system is no longer alive, for example during
         // teardown.
-        if (GlobalMessage.SingletonComponent<GlobalMessage.MessagingSystem>.IsAlive)
+        if (global::SingletonComponent<GlobalMessage.MessagingSystem>.IsAlive)
         {
             GlobalMessage.MessagingSystem.Instance.DetachListener(typeof(GlobalMessage.ControllerPageSwitchMessage), HandleSwitchControllerPageMessage);
         }

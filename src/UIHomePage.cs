@@ -6,7 +6,6 @@ using GlobalMessage;
 using ETModel;
 using Google.Protobuf.Collections;
 using System;
-using XLua;
 
 /// <summary>
 /// Home screen that starts and cancels matchmaking, counts the wait in seconds, and shows the kick

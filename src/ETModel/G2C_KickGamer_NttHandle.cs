@@ -8,7 +8,7 @@ namespace ETModel
         {
             // A kick is ignored once the client is back at the main page, so a repeated kick does
             // not end the game again.
-            if (GameControllerComponent.curGameState != GameController.GameState.BACKMAINPAGE)
+            if (GameControllerComponent.curGameState != GameState.BACKMAINPAGE)
             {
                 GameController.Instance.GameOver();
                 GameController.Instance.BackToMain();

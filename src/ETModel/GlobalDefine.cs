@@ -25,7 +25,7 @@ namespace ETModel
 
         public static string GetURLPre()
         {
-            return "http://203.0.113.10/GameServer/";
+            return Environment.GetEnvironmentVariable("CONFIG_URL") ?? "http://203.0.113.10/GameServer/";
         }
 
         /// <summary>

@@ -1,0 +1,7 @@
+/// <summary>
+/// A receiver of MsgFacade messages.
+/// </summary>
+public interface MsgRegister
+{
+    void HandMsg(MsgType msg, object body = null);
+}
