@@ -16,8 +16,11 @@ public static class Maps
     // its objects only once all of them and their inspector fields exist.
     static readonly List<GameObject> roots = new List<GameObject>();
 
-    // Inactive holder of the map's prefabs, the originals that scripts Instantiate; never woken itself.
-    static Transform prefabs;
+    // The map prefabs, the originals that scripts Instantiate: made once, outside every scene.
+    static GameObject keyPrefab;
+    static GameObject shotPrefab;
+    static GameObject boardPrefab;
+    static TetrisShape[] shapePrefabs;
 
     /// <summary>
     /// Builds the map of this type. Called after the common level objects (MainCamera with CameraController,
@@ -27,10 +30,7 @@ public static class Maps
     public static void Build(MapType type, Transform uiManager)
     {
         roots.Clear();
-        var holder = new GameObject("MapPrefabs");
-        holder.SetActive(false);
-        prefabs = holder.transform;
-        var key = KeyPrefab();
+        MakePrefabs();
 
         AddPlatform("Ground", 30, -4, 80);
         AddBackGround();
@@ -43,17 +43,16 @@ public static class Maps
                 AddSprings(4);
                 AddFan("Fan", 8, 2);
                 AddFallGround(12);
-                AddCoins(16, key);
+                AddCoins(16);
                 AddWalls(20);
                 AddPlayerButtons(26);
                 AddDontButtons(30);
                 AddBoxes(34);
                 AddMoveWalls(40);
-                AddCannon(46, key);
+                AddCannon(46);
                 AddMonster(54);
                 AddElectricity("Electricity", 58, Electricity.DeadType.TouchElectricity);
-                AddBalls(64, key);
-                AddTrafficLight();
+                AddBalls(64);
                 AddRespawnLine();
                 break;
             case MapType.Connect:
@@ -69,10 +68,12 @@ public static class Maps
             case MapType.ForestFlight:
                 AddElectricity("Electricity", 8, Electricity.DeadType.TouchElectricity);
                 AddFan("Fan", 14, 3);
+                // Flying leaves the actor's animation state alone, so moving on red is what fails here.
+                AddTrafficLight();
                 AddRespawnLine();
                 break;
             case MapType.Tetris:
-                AddTetris(key);
+                AddTetris();
                 break;
             case MapType.Bullet:
                 BulletManager(null);
@@ -99,7 +100,7 @@ public static class Maps
     /// <summary>
     /// A BulletManager with one inactive Bullet child per player id (child i is player i's, woken by that
     /// player's Gun when it fires): the bullet map's, and the shape of the CommonPrefabs/BulletManager
-    /// prefab (then parent is an inactive prefab holder). Without a parent it is one of the map's roots.
+    /// prefab (then parent is a prefab holder). Without a parent it is one of the map's roots.
     /// </summary>
     public static GameObject BulletManager(Transform parent)
     {
@@ -138,14 +139,41 @@ public static class Maps
         Set(line.AddComponent<RespawnLine>(), ("pointX", 0f), ("pointY", 3f));
     }
 
-    // The level key (Key tagged "Key", opens the Door), as the mechanics that hand it out spawn it.
-    static GameObject KeyPrefab()
+    static void MakePrefabs()
     {
-        var key = Obj("Key", prefabs, 0, 0, "Key");
-        key.AddComponent<SpriteRenderer>();
-        Box(key, 0.5f, 0.5f, true);
-        key.AddComponent<Key>();
-        return key;
+        if (keyPrefab != null)
+        {
+            return;
+        }
+        Transform prefabs = UnityHost.Prefab("MapPrefabs").transform;
+
+        // The level key (Key tagged "Key", opens the Door), as the mechanics that hand it out spawn it.
+        keyPrefab = Obj("Key", prefabs, 0, 0, "Key");
+        keyPrefab.AddComponent<SpriteRenderer>();
+        Box(keyPrefab, 0.5f, 0.5f, true);
+        keyPrefab.AddComponent<Key>();
+
+        // The cannon's shot ("Canno").
+        shotPrefab = Obj("Canno", prefabs, 0, 0, "Canno");
+        shotPrefab.AddComponent<SpriteRenderer>();
+        shotPrefab.AddComponent<CircleCollider2D>().isTrigger = true;
+        shotPrefab.AddComponent<Rigidbody2D>().gravityScale = 0;
+        shotPrefab.AddComponent<Animator>().enabled = false;
+
+        // The tetris shapes: a Pivot and blocks tagged "Tetris"; and the board.
+        shapePrefabs = new TetrisShape[shapes.Length];
+        for (int s = 0; s < shapes.Length; s++)
+        {
+            var shape = Obj("Shape" + s, prefabs, 0, 0);
+            Obj("Pivot", shape.transform, 0, 0);
+            for (int b = 0; b < shapes[s].Length; b++)
+            {
+                Obj("Block" + b, shape.transform, shapes[s][b].x, shapes[s][b].y, "Tetris").AddComponent<SpriteRenderer>();
+            }
+            shapePrefabs[s] = shape.AddComponent<TetrisShape>();
+        }
+        boardPrefab = Obj("TetrisMap", prefabs, 0, 0);
+        boardPrefab.AddComponent<SpriteRenderer>();
     }
 
     #endregion
@@ -184,7 +212,7 @@ public static class Maps
         Set(ground.AddComponent<FallGround>(), ("fallTime", 1f));
     }
 
-    static void AddCoins(float x, GameObject key)
+    static void AddCoins(float x)
     {
         // Coins indexed by their SpriteRenderer; the key appears once all are taken.
         var coins = Obj("Coins", null, x, 0);
@@ -194,7 +222,7 @@ public static class Maps
             coin.AddComponent<SpriteRenderer>();
             coin.AddComponent<CircleCollider2D>().isTrigger = true;
         }
-        Set(coins.AddComponent<CollectionGold>(), ("keyObject", key), ("keyPos", new Vector3(x, -2.5f, 0)));
+        Set(coins.AddComponent<CollectionGold>(), ("keyObject", keyPrefab), ("keyPos", new Vector3(x, -2.5f, 0)));
     }
 
     static void AddWalls(float x)
@@ -253,7 +281,6 @@ public static class Maps
         var hlNumber = Obj("Number", hl.transform, 0, 0).AddComponent<SpriteRenderer>();
         Set(hl.AddComponent<NumberBoxHl>(),
             ("playerNumber", 2), ("hlSpeed", 1f), ("isFall", true), ("numberText", hlNumber.gameObject),
-            ("top", Obj("BoxHlTop", boxes.transform, 0, 0).transform),
             ("left", Obj("BoxHlLeft", boxes.transform, -2, -3).transform),
             ("right", Obj("BoxHlRight", boxes.transform, 2, -3).transform));
 
@@ -288,20 +315,14 @@ public static class Maps
         walls.AddComponent<BaseMoveWall>();
     }
 
-    static void AddCannon(float x, GameObject key)
+    static void AddCannon(float x)
     {
-        // The pot counts shots ("Canno") that reach it; a player touching a shot starts it over.
-        var shot = Obj("Canno", prefabs, 0, 0, "Canno");
-        shot.AddComponent<SpriteRenderer>();
-        shot.AddComponent<CircleCollider2D>().isTrigger = true;
-        shot.AddComponent<Rigidbody2D>().gravityScale = 0;
-        shot.AddComponent<Animator>().enabled = false;
-
+        // The pot counts shots that reach it; a player touching a shot starts it over.
         var cannon = Obj("Cannon", null, x, 0);
         Box(cannon, 1, 2, true);
         var pot = Obj("Pot", cannon.transform, 0, 0).AddComponent<SpriteRenderer>();
         Set(cannon.AddComponent<CannonPot>(),
-            ("m_canno", shot), ("m_key", key), ("m_pot", pot),
+            ("m_canno", shotPrefab), ("m_key", keyPrefab), ("m_pot", pot),
             ("m_cannoPos", new Vector2(x + 6, 0)), ("m_keyPos", new Vector2(x, -2.5f)));
     }
 
@@ -321,7 +342,7 @@ public static class Maps
         Set(hazard.AddComponent<Electricity>(), ("fallTime", 2f), ("type", type));
     }
 
-    static void AddBalls(float x, GameObject key)
+    static void AddBalls(float x)
     {
         // The floor that takes a ball ("GroundCollider"), the bricks (grandchildren of "Bricks", tagged
         // "Brick") and the balls (children of BallManager, ids 1.. in child order). Found by name, so roots.
@@ -350,7 +371,7 @@ public static class Maps
             b.id = (Ball.ID)(i + 1);
             b.Speed = 5;
         }
-        manager.AddComponent<BallManager>().Key = key;
+        manager.AddComponent<BallManager>().Key = keyPrefab;
     }
 
     static void AddTrafficLight()
@@ -400,24 +421,10 @@ public static class Maps
         new[] { new Vector2(-1, 0), new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1) },  // S
     };
 
-    static void AddTetris(GameObject key)
+    static void AddTetris()
     {
-        // The board is cells (0..22, 0..13) at those world positions; shape i of actor id spawns at
-        // column 2 + 3 * id, row 11.
-        var shapePrefabs = new TetrisShape[shapes.Length];
-        for (int s = 0; s < shapes.Length; s++)
-        {
-            var shape = Obj("Shape" + s, prefabs, 0, 0);
-            Obj("Pivot", shape.transform, 0, 0);
-            for (int b = 0; b < shapes[s].Length; b++)
-            {
-                Obj("Block" + b, shape.transform, shapes[s][b].x, shapes[s][b].y, "Tetris").AddComponent<SpriteRenderer>();
-            }
-            shapePrefabs[s] = shape.AddComponent<TetrisShape>();
-        }
-        var board = Obj("TetrisMap", prefabs, 0, 0);
-        board.AddComponent<SpriteRenderer>();
-
+        // The board is cells (0..22, 0..13) at those world positions; actor id's shape spawns at column
+        // 2 + 3 * id, row 11.
         var spawns = new Vector2[6];
         for (int id = 0; id < spawns.Length; id++)
         {
@@ -429,7 +436,7 @@ public static class Maps
         var controller = tetris.AddComponent<TetrisController>();
         Set(controller,
             ("m_tetrisShape", shapePrefabs), ("m_vector2", spawns), ("m_holder", holder.transform),
-            ("m_key", key), ("m_tetrisMap", board), ("m_keyVector2", new Vector2(11, 1)), ("m_sprite", number));
+            ("m_key", keyPrefab), ("m_tetrisMap", boardPrefab), ("m_keyVector2", new Vector2(11, 1)), ("m_sprite", number));
         controller.m_cameraVecotr3 = new Vector3(11, 6.5f, -10);
     }
 

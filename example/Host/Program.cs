@@ -52,7 +52,8 @@ public static class Program
             double now = clock.Elapsed.TotalSeconds;
             UnityHost.Frame((float)Math.Min(Math.Max(now - last, step), 0.1));
             last = now;
-            while (!quit && clock.Elapsed.TotalSeconds >= waitUntil && lines.TryDequeue(out string line))
+            // One command a frame, as a player's touches come in frames.
+            if (clock.Elapsed.TotalSeconds >= waitUntil && lines.TryDequeue(out string line))
             {
                 Execute(line);
             }
@@ -79,59 +80,72 @@ public static class Program
     /// </summary>
     private static void Execute(string line)
     {
+        try
+        {
+            Command(line);
+        }
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+        {
+            Console.WriteLine($"? {line}: {e.Message}");
+        }
+        catch (Exception e)
+        {
+            // Thrown by the game's handler: logged, and the game goes on, as in Unity.
+            Console.Error.WriteLine(e);
+        }
+    }
+
+    /// <summary>
+    /// Runs one command now; a bad one throws (tests use this to act as the player).
+    /// </summary>
+    public static void Command(string line)
+    {
         string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#"))
         {
             return;
         }
-        try
+        switch (words[0])
         {
-            switch (words[0])
-            {
-                case "click":
-                    Click(Find(words, 1));
-                    break;
-                case "down":
-                    Pointer<IPointerEnterHandler>(Find(words, 1), (h, e) => h.OnPointerEnter(e));
-                    Pointer<IPointerDownHandler>(Find(words, 1), (h, e) => h.OnPointerDown(e));
-                    break;
-                case "up":
-                    Pointer<IPointerUpHandler>(Find(words, 1), (h, e) => h.OnPointerUp(e));
-                    Pointer<IPointerExitHandler>(Find(words, 1), (h, e) => h.OnPointerExit(e));
-                    break;
-                case "drag":
-                    string[] xy = words[2].Split(' ');
-                    Vector2 position = new Vector2(Number(xy[0]), Number(xy[1]));
-                    Pointer<IDragHandler>(Find(words, 1), (h, e) => h.OnDrag(e), position);
-                    break;
-                case "type":
-                    Find(words, 1).GetComponent<InputField>().text = words.Length > 2 ? words[2] : "";
-                    break;
-                case "slide":
-                    Find(words, 1).GetComponent<Slider>().value = Number(words[2]);
-                    break;
-                case "touch":
-                case "untouch":
-                    string[] pair = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    UnityHost.Contact(Find(pair, 1), Find(pair, 2), words[0] == "touch");
-                    break;
-                case "wait":
-                    waitUntil = clock.Elapsed.TotalSeconds + Number(words[1]);
-                    break;
-                case "show":
-                    Show();
-                    break;
-                case "quit":
-                    quit = true;
-                    break;
-                default:
-                    Console.WriteLine("? " + Usage);
-                    break;
-            }
-        }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is NullReferenceException)
-        {
-            Console.WriteLine($"? {line}: {e.Message}");
+            case "click":
+                Click(Find(words, 1));
+                break;
+            case "down":
+                Pointer<IPointerEnterHandler>(Find(words, 1), (h, e) => h.OnPointerEnter(e));
+                Pointer<IPointerDownHandler>(Find(words, 1), (h, e) => h.OnPointerDown(e));
+                break;
+            case "up":
+                Pointer<IPointerUpHandler>(Find(words, 1), (h, e) => h.OnPointerUp(e));
+                Pointer<IPointerExitHandler>(Find(words, 1), (h, e) => h.OnPointerExit(e));
+                break;
+            case "drag":
+                string[] xy = words[2].Split(' ');
+                Vector2 position = new Vector2(Number(xy[0]), Number(xy[1]));
+                Pointer<IDragHandler>(Find(words, 1), (h, e) => h.OnDrag(e), position);
+                break;
+            case "type":
+                Find(words, 1).GetComponent<InputField>().text = words.Length > 2 ? words[2] : "";
+                break;
+            case "slide":
+                Find(words, 1).GetComponent<Slider>().value = Number(words[2]);
+                break;
+            case "touch":
+            case "untouch":
+                string[] pair = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                UnityHost.Contact(Find(pair, 1), Find(pair, 2), words[0] == "touch");
+                break;
+            case "wait":
+                waitUntil = clock.Elapsed.TotalSeconds + Number(words[1]);
+                break;
+            case "show":
+                Show();
+                break;
+            case "quit":
+                quit = true;
+                break;
+            default:
+                Console.WriteLine("? " + Usage);
+                break;
         }
     }
 
@@ -146,7 +160,11 @@ public static class Program
     /// </summary>
     private static GameObject Find(string[] words, int index)
     {
-        string path = words[index];
+        return Find(words[index]);
+    }
+
+    public static GameObject Find(string path)
+    {
         int slash = path.IndexOf('/');
         string rootName = slash < 0 ? path : path.Substring(0, slash);
         GameObject found = null;
@@ -212,6 +230,12 @@ public static class Program
     /// </summary>
     private static void Show()
     {
+        Console.Write(Screen());
+        Console.WriteLine("--");
+    }
+
+    public static string Screen()
+    {
         StringBuilder screen = new StringBuilder();
         foreach (GameObject root in UnityHost.Roots())
         {
@@ -220,8 +244,7 @@ public static class Program
                 Show(root.transform, root.name, screen);
             }
         }
-        Console.Write(screen.ToString());
-        Console.WriteLine("--");
+        return screen.ToString();
     }
 
     private static void Show(Transform t, string path, StringBuilder screen)

@@ -1,0 +1,227 @@
+// Test helpers: the server stand-in on its loopback port, the game started as the host starts it, and a
+// second player (Bot) talking to the server over the game's own wire format.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using DG.Tweening;
+using ETModel;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class World
+{
+    public const int Port = 10002;
+    public const int HttpPort = 10080;
+    private static Process server;
+    public static readonly ConcurrentQueue<string> ServerLines = new ConcurrentQueue<string>();
+
+    public static string Root
+    {
+        get
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "Game.sln")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            return dir;
+        }
+    }
+
+    /// <summary>
+    /// Starts the server stand-in once for the whole run (shipped config ports), as README's start does.
+    /// </summary>
+    public static void StartServer()
+    {
+        if (server != null)
+        {
+            return;
+        }
+        string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+        string dll = Path.Combine(Root, "stubs", "Server", "bin", config, "net10.0", "Server.dll");
+        var info = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        foreach (string arg in new[] { dll, "--port", Port.ToString(), "--http", HttpPort.ToString(), "--config", Path.Combine(Root, "config") })
+        {
+            info.ArgumentList.Add(arg);
+        }
+        server = Process.Start(info);
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
+        var ready = new ManualResetEventSlim();
+        new Thread(() =>
+        {
+            string line;
+            while ((line = server.StandardOutput.ReadLine()) != null)
+            {
+                ServerLines.Enqueue(line);
+                if (line.StartsWith("listening"))
+                {
+                    ready.Set();
+                }
+            }
+        }) { IsBackground = true }.Start();
+        Assert.True(ready.Wait(30000), "server stand-in did not start");
+    }
+
+    public static void ServerCommand(string line)
+    {
+        server.StandardInput.WriteLine(line);
+    }
+
+    /// <summary>
+    /// A fresh engine world with its own PlayerPrefs folder; the previous game's connection is closed.
+    /// </summary>
+    public static void Reset()
+    {
+        Game.Close();
+        UnityHost.Reset();
+        DOTween.KillAll(false);
+        UnityHost.DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        // The start runs once per process on a device; each test starts it again.
+        typeof(AdMgrHelper).GetField("hasInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        GlobalData.isConnect = false;
+        MapConfigMgr.ResetMap();
+        while (ServerLines.TryDequeue(out _))
+        {
+        }
+    }
+
+    /// <summary>
+    /// The start: the host's first scene, config downloaded from the server stand-in, logged in, home page up.
+    /// </summary>
+    public static void Boot()
+    {
+        StartServer();
+        Reset();
+        Environment.SetEnvironmentVariable("CONFIG_URL", $"http://127.0.0.1:{HttpPort}/");
+        HostScenes.BuildFirstScene();
+        Assert.True(Until(() => GlobalData.isConnect && Active("UIManager/UIHomePage")), "home page did not open");
+    }
+
+    /// <summary>
+    /// Runs frames in real time (the server answers meanwhile) until done, at most the given seconds.
+    /// </summary>
+    public static bool Until(Func<bool> done, float seconds = 10)
+    {
+        return UnityHost.RunUntil(done, seconds, 1f / 60, true);
+    }
+
+    /// <summary>
+    /// A typed host command, as a player's touch: click, down, up, drag, type, slide, touch, untouch.
+    /// </summary>
+    public static void Do(string command)
+    {
+        Program.Command(command);
+    }
+
+    public static string Screen()
+    {
+        return Program.Screen();
+    }
+
+    public static GameObject Find(string path)
+    {
+        return Program.Find(path);
+    }
+
+    public static bool Active(string path)
+    {
+        try
+        {
+            return Find(path).activeInHierarchy;
+        }
+        catch (ArgumentException)
+        {
+            return false;
+        }
+    }
+}
+
+/// <summary>
+/// Another player on the same server: logs in and sends and receives the protocol's messages itself.
+/// </summary>
+public sealed class Bot : IDisposable
+{
+    private readonly TcpClient tcp = new TcpClient();
+    private readonly NetworkStream stream;
+    private readonly List<object> inbox = new List<object>();
+    private int rpcId;
+    public readonly long UserID;
+
+    public Bot()
+    {
+        tcp.Connect("127.0.0.1", World.Port);
+        stream = tcp.GetStream();
+        new Thread(() =>
+        {
+            try
+            {
+                object message;
+                while ((message = Packet.Read(stream)) != null)
+                {
+                    lock (inbox)
+                    {
+                        inbox.Add(message);
+                    }
+                }
+            }
+            catch (IOException)
+            {
+            }
+        }) { IsBackground = true }.Start();
+        UserID = Call<G2C_Login>(new C2G_Login()).UserID;
+    }
+
+    public void Send(IMessage message)
+    {
+        byte[] frame = Packet.Encode(message);
+        stream.Write(frame, 0, frame.Length);
+    }
+
+    public T Call<T>(IRequest request) where T : class, IResponse
+    {
+        request.RpcId = ++rpcId;
+        Send(request);
+        return Wait<T>(r => r.RpcId == request.RpcId);
+    }
+
+    /// <summary>
+    /// Takes the first message of type T (matching, when given) received, running the game's frames while
+    /// it waits.
+    /// </summary>
+    public T Wait<T>(Func<T, bool> match = null, float seconds = 10) where T : class
+    {
+        T found = null;
+        World.Until(() =>
+        {
+            lock (inbox)
+            {
+                int i = inbox.FindIndex(m => m is T t && (match == null || match(t)));
+                if (i >= 0)
+                {
+                    found = (T)inbox[i];
+                    inbox.RemoveAt(i);
+                }
+            }
+            return found != null;
+        }, seconds);
+        Assert.True(found != null, "bot got no " + typeof(T).Name);
+        return found;
+    }
+
+    public void Dispose()
+    {
+        tcp.Close();
+    }
+}
