@@ -7,7 +7,7 @@ public class StartTests
     public void StartDownloadsConfigLogsInAndShowsTheHomePage()
     {
         World.Boot();
-        Assert.Equal("127.0.0.1:10002", ClientStaticConfig.Instance.GameServerAdress);
+        Assert.Equal("127.0.0.1:" + World.Port, ClientStaticConfig.Instance.GameServerAdress);
         Assert.True(MapConfigMgr.GetCount() > 1);
         Assert.NotEmpty(ActivityConfigMgr.s_Instance.OneDrawData);
         Assert.True(GlobalData.isConnect);

@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using DG.Tweening;
 using ETModel;
@@ -17,22 +18,17 @@ using Xunit;
 
 public static class World
 {
-    public const int Port = 10002;
-    public const int HttpPort = 10080;
+    // The shipped config's ports; TEST_PORT / TEST_HTTP move a run elsewhere (its config copy says so).
+    public static readonly int Port = int.Parse(Environment.GetEnvironmentVariable("TEST_PORT") ?? "10002");
+    public static readonly int HttpPort = int.Parse(Environment.GetEnvironmentVariable("TEST_HTTP") ?? "10080");
     private static Process server;
     public static readonly ConcurrentQueue<string> ServerLines = new ConcurrentQueue<string>();
 
-    public static string Root
+    public static string Root => Path.GetDirectoryName(Path.GetDirectoryName(Source()));
+
+    private static string Source([CallerFilePath] string path = "")
     {
-        get
-        {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Game.sln")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            return dir;
-        }
+        return path;
     }
 
     /// <summary>
@@ -44,15 +40,26 @@ public static class World
         {
             return;
         }
-        string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-        string dll = Path.Combine(Root, "stubs", "Server", "bin", config, "net10.0", "Server.dll");
+        string config = Path.Combine(Root, "config");
+        if (Port != 10002)
+        {
+            string copy = Path.Combine(Path.GetTempPath(), "game-tests", "config" + Port);
+                foreach (string f in Directory.GetFiles(config, "*", SearchOption.AllDirectories))
+            {
+                string to = Path.Combine(copy, Path.GetRelativePath(config, f));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.WriteAllText(to, File.ReadAllText(f).Replace("127.0.0.1:10002", "127.0.0.1:" + Port));
+            }
+            config = copy;
+        }
+        string dll = Path.Combine(AppContext.BaseDirectory, "Server.dll");
         var info = new ProcessStartInfo("dotnet")
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
             UseShellExecute = false,
         };
-        foreach (string arg in new[] { dll, "--port", Port.ToString(), "--http", HttpPort.ToString(), "--config", Path.Combine(Root, "config") })
+        foreach (string arg in new[] { dll, "--port", Port.ToString(), "--http", HttpPort.ToString(), "--config", config })
         {
             info.ArgumentList.Add(arg);
         }
@@ -128,6 +135,20 @@ public static class World
     public static string Screen()
     {
         return Program.Screen();
+    }
+
+    /// <summary>
+    /// The player presses Start (the shop pops up first and is closed), the bot asks to match too, and both
+    /// enter one room; the game is on the Ready map when this returns.
+    /// </summary>
+    public static void EnterRoom(Bot bot)
+    {
+        Do("click UIManager/UIHomePage/StartMatch");
+        Do("click UIManager/Shop/Btn_Close");
+        Assert.True(Until(() => Find("UIManager/UIHomePage/MatchText").GetComponent<UnityEngine.UI.Text>().text != ""));
+        bot.Call<G2C_StartMatch>(new C2G_StartMatch { Bundle = new GamerBundle { Name = "0" } });
+        bot.Wait<Actor_GamerEnterRoom_Ntt>();
+        Assert.True(Until(() => GameController.Instance.allActors.Count == 2 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "M_0"));
     }
 
     public static GameObject Find(string path)
