@@ -136,7 +136,7 @@ public static class Maps
         // Below the map: a player falling through comes back 3 above the camera's centre.
         var line = Obj("RespawnLine", null, 30, -10);
         Box(line, 200, 1, true);
-        Set(line.AddComponent<RespawnLine>(), ("pointX", 0f), ("pointY", 3f));
+        HostScenes.Set(line.AddComponent<RespawnLine>(), ("pointX", 0f), ("pointY", 3f));
     }
 
     static void MakePrefabs()
@@ -209,7 +209,7 @@ public static class Maps
             Box(piece, 1, 0.5f, false);
             piece.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         }
-        Set(ground.AddComponent<FallGround>(), ("fallTime", 1f));
+        HostScenes.Set(ground.AddComponent<FallGround>(), ("fallTime", 1f));
     }
 
     static void AddCoins(float x)
@@ -222,7 +222,7 @@ public static class Maps
             coin.AddComponent<SpriteRenderer>();
             coin.AddComponent<CircleCollider2D>().isTrigger = true;
         }
-        Set(coins.AddComponent<CollectionGold>(), ("keyObject", keyPrefab), ("keyPos", new Vector3(x, -2.5f, 0)));
+        HostScenes.Set(coins.AddComponent<CollectionGold>(), ("keyObject", keyPrefab), ("keyPos", new Vector3(x, -2.5f, 0)));
     }
 
     static void AddWalls(float x)
@@ -234,12 +234,12 @@ public static class Maps
         var wall1 = AddPlatform("Wall1", walls.transform, 4, 0, 1);
         wall1.transform.localScale = new Vector3(1, 4, 1);
         var btn0 = FloorButton("Button0", walls.transform, 0, -3.5f).AddComponent<BtnWall>();
-        Set(btn0, ("btn_On", Lit(btn0)), ("moveItem", wall0));
+        HostScenes.Set(btn0, ("btn_On", Lit(btn0)), ("moveItem", wall0));
         btn0.isBack = true;
         btn0.hlSwitch = true;
         btn0.wallSize = 0;
         var btn1 = FloorButton("Button1", walls.transform, 1, -3.5f).AddComponent<BtnWall>();
-        Set(btn1, ("btn_On", Lit(btn1)), ("moveItem", wall1));
+        HostScenes.Set(btn1, ("btn_On", Lit(btn1)), ("moveItem", wall1));
         btn1.vlSwitch = true;
         btn1.wallSize = 0;
         walls.AddComponent<BaseWall>();
@@ -253,7 +253,7 @@ public static class Maps
         for (int i = 0; i < sizes.Length; i++)
         {
             var btn = FloorButton("Button" + i, buttons.transform, i * 2, -3.5f).AddComponent<BtnPlayer>();
-            Set(btn, ("btn_On", Lit(btn)));
+            HostScenes.Set(btn, ("btn_On", Lit(btn)));
             btn.playerSize = sizes[i];
         }
         buttons.AddComponent<BasePlayer>();
@@ -265,7 +265,7 @@ public static class Maps
         for (int i = 0; i < 2; i++)
         {
             var btn = FloorButton("Button" + i, buttons.transform, i * 2, -3.5f).AddComponent<BtnDont>();
-            Set(btn, ("btn_On", Lit(btn)), ("deadTime", 2f));
+            HostScenes.Set(btn, ("btn_On", Lit(btn)), ("deadTime", 2f));
         }
         buttons.AddComponent<BaseDont>();
     }
@@ -279,7 +279,7 @@ public static class Maps
         hl.tag = "BoxHl";
         hl.AddComponent<Rigidbody2D>();
         var hlNumber = Obj("Number", hl.transform, 0, 0).AddComponent<SpriteRenderer>();
-        Set(hl.AddComponent<NumberBoxHl>(),
+        HostScenes.Set(hl.AddComponent<NumberBoxHl>(),
             ("playerNumber", 2), ("hlSpeed", 1f), ("isFall", true), ("numberText", hlNumber.gameObject),
             ("left", Obj("BoxHlLeft", boxes.transform, -2, -3).transform),
             ("right", Obj("BoxHlRight", boxes.transform, 2, -3).transform));
@@ -288,7 +288,7 @@ public static class Maps
         vl.tag = "BoxVl";
         vl.AddComponent<Rigidbody2D>();
         var vlNumber = Obj("Number", vl.transform, 0, 0).AddComponent<SpriteRenderer>();
-        Set(vl.AddComponent<NumberBoxVl>(),
+        HostScenes.Set(vl.AddComponent<NumberBoxVl>(),
             ("playerNumber", 2), ("numberText", vlNumber.gameObject),
             ("top", Obj("BoxVlTop", boxes.transform, 4, 1).transform),
             ("bottom", Obj("BoxVlBottom", boxes.transform, 4, -3).transform));
@@ -306,7 +306,7 @@ public static class Maps
             var move = wall.AddComponent<MoveWall>();
             move.moveType = i == 0 ? MoveWall.MoveType.MoveHl : MoveWall.MoveType.MoveVl;
             move.id = (MoveWall.ID)i;
-            Set(move,
+            HostScenes.Set(move,
                 ("m_left", Obj("Left", wall.transform, -2, 0).transform),
                 ("m_right", Obj("Right", wall.transform, 2, 0).transform),
                 ("m_top", Obj("Top", wall.transform, 0, 2).transform),
@@ -321,7 +321,7 @@ public static class Maps
         var cannon = Obj("Cannon", null, x, 0);
         Box(cannon, 1, 2, true);
         var pot = Obj("Pot", cannon.transform, 0, 0).AddComponent<SpriteRenderer>();
-        Set(cannon.AddComponent<CannonPot>(),
+        HostScenes.Set(cannon.AddComponent<CannonPot>(),
             ("m_canno", shotPrefab), ("m_key", keyPrefab), ("m_pot", pot),
             ("m_cannoPos", new Vector2(x + 6, 0)), ("m_keyPos", new Vector2(x, -2.5f)));
     }
@@ -339,7 +339,7 @@ public static class Maps
         var hazard = Obj(name, null, x, -3);
         hazard.AddComponent<SpriteRenderer>();
         Box(hazard, 1, 1, true);
-        Set(hazard.AddComponent<Electricity>(), ("fallTime", 2f), ("type", type));
+        HostScenes.Set(hazard.AddComponent<Electricity>(), ("fallTime", 2f), ("type", type));
     }
 
     static void AddBalls(float x)
@@ -380,7 +380,7 @@ public static class Maps
         var light = Obj("TrafficLight", null, 0, 3);
         var green = Obj("Green", light.transform, -0.5f, 0).AddComponent<SpriteRenderer>();
         var red = Obj("Red", light.transform, 0.5f, 0).AddComponent<SpriteRenderer>();
-        Set(light.AddComponent<TrafficLight>(), ("m_green", green), ("m_red", red));
+        HostScenes.Set(light.AddComponent<TrafficLight>(), ("m_green", green), ("m_red", red));
     }
 
     #endregion
@@ -393,7 +393,7 @@ public static class Maps
         var panel = Obj("UICountDown", uiManager, 0, 0);
         panel.SetActive(false);
         var time = Obj("Time", panel.transform, 0, 0).AddComponent<Text>();
-        Set(panel.AddComponent<UICountDown>(), ("timeText", time));
+        HostScenes.Set(panel.AddComponent<UICountDown>(), ("timeText", time));
     }
 
     static void AddCountDownButtons(float x)
@@ -434,7 +434,7 @@ public static class Maps
         var holder = Obj("Holder", tetris.transform, 0, 0);
         var number = Obj("Number", tetris.transform, 11, 14).AddComponent<SpriteRenderer>();
         var controller = tetris.AddComponent<TetrisController>();
-        Set(controller,
+        HostScenes.Set(controller,
             ("m_tetrisShape", shapePrefabs), ("m_vector2", spawns), ("m_holder", holder.transform),
             ("m_key", keyPrefab), ("m_tetrisMap", boardPrefab), ("m_keyVector2", new Vector2(11, 1)), ("m_sprite", number));
         controller.m_cameraVecotr3 = new Vector3(11, 6.5f, -10);
@@ -500,24 +500,6 @@ public static class Maps
     static GameObject Lit(UnityEngine.Component button)
     {
         return button.transform.Find("On").gameObject;
-    }
-
-    // Sets fields as the inspector does, private [SerializeField] ones included.
-    static void Set(object target, params (string field, object value)[] values)
-    {
-        foreach (var (field, value) in values)
-        {
-            FieldInfo info = null;
-            for (var type = target.GetType(); info == null && type != null; type = type.BaseType)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            }
-            if (info == null)
-            {
-                throw new MissingFieldException(target.GetType().Name, field);
-            }
-            info.SetValue(target, value);
-        }
     }
 
     #endregion
