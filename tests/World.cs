@@ -36,40 +36,47 @@ public static class World
     /// </summary>
     public static void StartServer()
     {
-        if (server != null)
+        if (server == null)
         {
-            return;
+            server = StartServer(Port, HttpPort, 2);
         }
+    }
+
+    /// <summary>
+    /// A server stand-in of its own on the given ports; the config it serves names its port.
+    /// </summary>
+    public static Process StartServer(int port, int http, int roomSize)
+    {
         string config = Path.Combine(Root, "config");
-        if (Port != 10002)
+        if (port != 10002)
         {
-            string copy = Path.Combine(Path.GetTempPath(), "game-tests", "config" + Port);
-                foreach (string f in Directory.GetFiles(config, "*", SearchOption.AllDirectories))
+            string copy = Path.Combine(Path.GetTempPath(), "game-tests", "config" + port);
+            foreach (string f in Directory.GetFiles(config, "*", SearchOption.AllDirectories))
             {
                 string to = Path.Combine(copy, Path.GetRelativePath(config, f));
                 Directory.CreateDirectory(Path.GetDirectoryName(to));
-                File.WriteAllText(to, File.ReadAllText(f).Replace("127.0.0.1:10002", "127.0.0.1:" + Port));
+                File.WriteAllText(to, File.ReadAllText(f).Replace("127.0.0.1:10002", "127.0.0.1:" + port));
             }
             config = copy;
         }
-        string dll = Path.Combine(AppContext.BaseDirectory, "Server.dll");
         var info = new ProcessStartInfo("dotnet")
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
             UseShellExecute = false,
         };
-        foreach (string arg in new[] { dll, "--port", Port.ToString(), "--http", HttpPort.ToString(), "--config", config })
+        string dll = Path.Combine(AppContext.BaseDirectory, "Server.dll");
+        foreach (string arg in new[] { dll, "--port", port + "", "--http", http + "", "--config", config, "--room-size", roomSize + "" })
         {
             info.ArgumentList.Add(arg);
         }
-        server = Process.Start(info);
-        AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
+        Process started = Process.Start(info);
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => started.Kill();
         var ready = new ManualResetEventSlim();
         new Thread(() =>
         {
             string line;
-            while ((line = server.StandardOutput.ReadLine()) != null)
+            while ((line = started.StandardOutput.ReadLine()) != null)
             {
                 ServerLines.Enqueue(line);
                 if (line.StartsWith("listening"))
@@ -79,6 +86,7 @@ public static class World
             }
         }) { IsBackground = true }.Start();
         Assert.True(ready.Wait(30000), "server stand-in did not start");
+        return started;
     }
 
     public static void ServerCommand(string line)
@@ -99,6 +107,8 @@ public static class World
         typeof(AdMgrHelper).GetField("hasInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         GlobalData.isConnect = false;
         MapConfigMgr.ResetMap();
+        typeof(MapConfigMgr).GetField("completedProgress", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+        MapConfigMgr.isCompleteAllLevels = false;
         while (ServerLines.TryDequeue(out _))
         {
         }
@@ -180,9 +190,9 @@ public sealed class Bot : IDisposable
     private int rpcId;
     public readonly long UserID;
 
-    public Bot()
+    public Bot(int port = 0)
     {
-        tcp.Connect("127.0.0.1", World.Port);
+        tcp.Connect("127.0.0.1", port == 0 ? World.Port : port);
         stream = tcp.GetStream();
         new Thread(() =>
         {

@@ -28,17 +28,8 @@ namespace ETModel
         /// </summary>
         public static ActivityConfigMgr Load(string json)
         {
-            ActivityConfigMgr config = JsonMapper.ToObject<ActivityConfigMgr>(json);
-            if (config.OneDrawData == null)
-            {
-                config.OneDrawData = new List<DrawData>();
-            }
-            if (config.TenDrawData == null)
-            {
-                config.TenDrawData = new List<DrawData>();
-            }
-            s_Instance = config;
-            return config;
+            s_Instance = JsonMapper.ToObject<ActivityConfigMgr>(json);
+            return s_Instance;
         }
     }
 }
