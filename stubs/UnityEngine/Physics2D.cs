@@ -1,5 +1,5 @@
 // Part of the plain stand-in for the Unity engine: 2D physics without simulation (bodies keep their values,
-// queries find nothing, contacts come from the host).
+// box overlaps are read from the colliders' boxes, rays find nothing, contacts come from the host).
 using System;
 
 namespace UnityEngine
@@ -113,8 +113,32 @@ namespace UnityEngine
             return default;
         }
 
+        // The first enabled collider of an active object on the mask's layers whose box (its offset and size
+        // scaled by the object's, rotation and angle ignored) meets the given box: what stands where.
         public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask)
         {
+            foreach (GameObject g in UnityHost.AllObjects())
+            {
+                if (!g.activeInHierarchy || (layerMask & (1 << g.layer)) == 0)
+                {
+                    continue;
+                }
+                foreach (Collider2D c in g.GetComponents<Collider2D>())
+                {
+                    if (!c.enabled || !(c is BoxCollider2D || c is CircleCollider2D))
+                    {
+                        continue;
+                    }
+                    Vector2 extent = c is BoxCollider2D box ? box.size : Vector2.one * ((CircleCollider2D)c).radius * 2;
+                    Vector3 scale = g.transform.lossyScale;
+                    Vector2 centre = (Vector2)g.transform.position + new Vector2(c.offset.x * scale.x, c.offset.y * scale.y);
+                    if (Math.Abs(centre.x - point.x) <= (Math.Abs(extent.x * scale.x) + size.x) / 2
+                        && Math.Abs(centre.y - point.y) <= (Math.Abs(extent.y * scale.y) + size.y) / 2)
+                    {
+                        return c;
+                    }
+                }
+            }
             return null;
         }
     }
