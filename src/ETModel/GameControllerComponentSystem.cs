@@ -1,5 +1,7 @@
+using System.Collections;
 using System.Linq;
 using Google.Protobuf.Collections;
+using UnityEngine;
 
 namespace ETModel
 {
@@ -26,12 +28,19 @@ namespace ETModel
 
         /// <summary>
         /// SwitchMap reports a loaded map only for a new level, so the reload is reported here: the room
-        /// plays again (InGame) once every member has reloaded.
+        /// plays again (InGame) once every member has reloaded. Reported when the reload is done: until
+        /// then the old map still runs and would fail again (a tetris board full to the top).
         /// </summary>
         public static void MapReset(this GameControllerComponent self, MP2C_Actor_LevelReset message)
         {
             GameControllerComponent.curGameState = GameState.Ready;
             GameController.Instance.SwitchMap(self.curMapConfig, message);
+            GameController.Instance.StartCoroutine(ReportLoaded(GameController.Instance.async));
+        }
+
+        private static IEnumerator ReportLoaded(AsyncOperation load)
+        {
+            yield return load;
             SessionComponent.Instance.Session.Send(new C2MP_Actor_LoadSceneOver_Ntt());
         }
 

@@ -239,9 +239,13 @@ namespace UnityEngine
         // Tick subscribers and registrations stay.
         public static void Reset()
         {
-            foreach (GameObject root in Roots())
+            // Objects made while the others go (a singleton asked for in an OnDisable) go as well.
+            for (int pass = 0; pass < 10 && s_Roots.Count > 0; pass++)
             {
-                Object.DestroyNow(root);
+                foreach (GameObject root in Roots())
+                {
+                    Object.DestroyNow(root);
+                }
             }
             s_Roots.Clear();
             s_Behaviours.Clear();
