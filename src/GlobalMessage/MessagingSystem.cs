@@ -15,10 +15,6 @@ namespace GlobalMessage
 
         public bool AttachListener(Type messageType, MessageHandlerDelegate handler)
         {
-            if (messageType == null || handler == null)
-            {
-                return false;
-            }
             List<MessageHandlerDelegate> list;
             if (!listeners.TryGetValue(messageType, out list))
             {
@@ -32,7 +28,7 @@ namespace GlobalMessage
         public bool DetachListener(Type messageType, MessageHandlerDelegate handler)
         {
             List<MessageHandlerDelegate> list;
-            if (messageType == null || handler == null || !listeners.TryGetValue(messageType, out list))
+            if (!listeners.TryGetValue(messageType, out list))
             {
                 return false;
             }
@@ -42,10 +38,6 @@ namespace GlobalMessage
 
         public bool QueueMessage(Message msg)
         {
-            if (msg == null)
-            {
-                return false;
-            }
             queue.Enqueue(msg);
             return true;
         }
