@@ -90,13 +90,8 @@ public class LevelTests
         var peers = new List<Bot>();
         try
         {
-            World.Reset();
-            Environment.SetEnvironmentVariable("CONFIG_URL", $"http://127.0.0.1:{World.HttpPort + 1}/");
-            HostScenes.BuildFirstScene();
-            Assert.True(World.Until(() => GlobalData.isConnect && World.Active("UIManager/UIHomePage")));
-            World.Do("click UIManager/UIHomePage/StartMatch");
-            World.Do("click UIManager/Shop/Btn_Close");
-            Assert.True(World.Until(() => Text("UIManager/UIHomePage/MatchText") != ""));
+            World.Boot(World.HttpPort + 1);
+            World.StartMatching();
             for (int i = 0; i < 3; i++)
             {
                 peers.Add(new Bot(port));

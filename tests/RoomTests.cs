@@ -25,12 +25,7 @@ public class RoomTests
     {
         World.Boot();
         Bot bot = new Bot();
-        World.Do("click UIManager/UIHomePage/StartMatch");
-        World.Do("click UIManager/Shop/Btn_Close");
-        Assert.True(World.Until(() => Text("UIManager/UIHomePage/MatchText") != ""));
-        bot.Call<G2C_StartMatch>(new C2G_StartMatch { Bundle = new GamerBundle { Name = bundle } });
-        bot.Wait<Actor_GamerEnterRoom_Ntt>();
-        Assert.True(World.Until(() => GameController.Instance.allActors.Count == 2 && SceneManager.GetActiveScene().name == "M_0"));
+        World.EnterRoom(bot, bundle);
         return bot;
     }
 
@@ -197,13 +192,8 @@ public class RoomTests
         Bot first = null, second = null;
         try
         {
-            World.Reset();
-            Environment.SetEnvironmentVariable("CONFIG_URL", $"http://127.0.0.1:{World.HttpPort + 2}/");
-            HostScenes.BuildFirstScene();
-            Assert.True(World.Until(() => GlobalData.isConnect && World.Active("UIManager/UIHomePage")));
-            World.Do("click UIManager/UIHomePage/StartMatch");
-            World.Do("click UIManager/Shop/Btn_Close");
-            Assert.True(World.Until(() => Text("UIManager/UIHomePage/MatchText") != ""));
+            World.Boot(World.HttpPort + 2);
+            World.StartMatching();
             first = new Bot(port);
             second = new Bot(port);
             Bot[] bots = { first, second };

@@ -30,9 +30,7 @@ public class UiTests
     public void TipRisesAndHidesAndMessageBoxesRunTheButtonPressed()
     {
         World.Boot();
-        World.Do("click UIManager/UIHomePage/StartMatch");
-        World.Do("click UIManager/Shop/Btn_Close");
-        Assert.True(World.Until(() => Text(World.Find("UIManager/UIHomePage"), "MatchText") != ""));
+        World.StartMatching();
         World.Do("click UIManager/UIHomePage/Buttons/Btn_Setting");
         Text tip = World.Find("UIManager/Tips/Text").GetComponent<Text>();
         RectTransform rect = tip.GetComponent<RectTransform>();

@@ -117,11 +117,14 @@ public static class World
     /// <summary>
     /// The start: the host's first scene, config downloaded from the server stand-in, logged in, home page up.
     /// </summary>
-    public static void Boot()
+    public static void Boot(int httpPort = 0)
     {
-        StartServer();
+        if (httpPort == 0)
+        {
+            StartServer();
+        }
         Reset();
-        Environment.SetEnvironmentVariable("CONFIG_URL", $"http://127.0.0.1:{HttpPort}/");
+        Environment.SetEnvironmentVariable("CONFIG_URL", $"http://127.0.0.1:{(httpPort == 0 ? HttpPort : httpPort)}/");
         HostScenes.BuildFirstScene();
         Assert.True(Until(() => GlobalData.isConnect && Active("UIManager/UIHomePage")), "home page did not open");
     }
@@ -151,14 +154,22 @@ public static class World
     /// The player presses Start (the shop pops up first and is closed), the bot asks to match too, and both
     /// enter one room; the game is on the Ready map when this returns.
     /// </summary>
-    public static void EnterRoom(Bot bot)
+    public static void EnterRoom(Bot bot, string bundle = "0")
+    {
+        StartMatching();
+        bot.Call<G2C_StartMatch>(new C2G_StartMatch { Bundle = new GamerBundle { Name = bundle } });
+        bot.Wait<Actor_GamerEnterRoom_Ntt>();
+        Assert.True(Until(() => GameController.Instance.allActors.Count == 2 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "M_0"));
+    }
+
+    /// <summary>
+    /// Start on the home page: the shop pops up first, is closed, and the match counter runs.
+    /// </summary>
+    public static void StartMatching()
     {
         Do("click UIManager/UIHomePage/StartMatch");
         Do("click UIManager/Shop/Btn_Close");
         Assert.True(Until(() => Find("UIManager/UIHomePage/MatchText").GetComponent<UnityEngine.UI.Text>().text != ""));
-        bot.Call<G2C_StartMatch>(new C2G_StartMatch { Bundle = new GamerBundle { Name = "0" } });
-        bot.Wait<Actor_GamerEnterRoom_Ntt>();
-        Assert.True(Until(() => GameController.Instance.allActors.Count == 2 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "M_0"));
     }
 
     public static GameObject Find(string path)
