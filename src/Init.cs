@@ -71,17 +71,9 @@ public class Init : MonoBehaviour
         AdMgrHelper.Init();
         VoiceChatController.ins.InitSDK();
 
-        try
-        {
-            await LoginHelper.OnLoginAsync();
-            Game.Scene.AddComponent<HeartBeatComponent>();
-        }
-        catch (Exception e)
-        {
-            // The home page still opens; it cannot match while GlobalData.isConnect is false.
-            Debug.LogError("login failed: " + e.Message);
-        }
         Game.Scene.GetComponent<NetOuterComponent>().SessionDropped += LoginHelper.OnSessionDropped;
+        await LoginHelper.OnLoginAsync();
+        Game.Scene.AddComponent<HeartBeatComponent>();
         SceneManager.LoadSceneAsync("GameLogin");
     }
 
