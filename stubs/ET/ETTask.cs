@@ -92,81 +92,29 @@ namespace ETModel
         }
     }
 
+    /// <summary>
+    /// An ETTask with a result: completion, continuations and the exception are the base's.
+    /// </summary>
     [AsyncMethodBuilder(typeof(ETTaskMethodBuilder<>))]
-    public class ETTask<T> : ICriticalNotifyCompletion
+    public class ETTask<T> : ETTask
     {
-        private bool completed;
         private T result;
-        private Exception exception;
-        private Action continuation;
 
-        public bool IsCompleted => completed;
-
-        public ETTask<T> GetAwaiter()
+        public new ETTask<T> GetAwaiter()
         {
             return this;
         }
 
-        public T GetResult()
+        public new T GetResult()
         {
-            if (!completed)
-            {
-                throw new InvalidOperationException("ETTask not completed yet");
-            }
-            if (exception != null)
-            {
-                ExceptionDispatchInfo.Capture(exception).Throw();
-            }
+            base.GetResult();
             return result;
-        }
-
-        public void OnCompleted(Action next)
-        {
-            if (completed)
-            {
-                next();
-                return;
-            }
-            continuation += next;
-        }
-
-        public void UnsafeOnCompleted(Action next)
-        {
-            OnCompleted(next);
-        }
-
-        public void Coroutine()
-        {
-            Observe(this).Coroutine();
         }
 
         internal void SetResult(T value)
         {
             result = value;
-            Complete(null);
-        }
-
-        internal void SetException(Exception e)
-        {
-            Complete(e);
-        }
-
-        private void Complete(Exception e)
-        {
-            if (completed)
-            {
-                throw new InvalidOperationException("ETTask already completed");
-            }
-            completed = true;
-            exception = e;
-            Action next = continuation;
-            continuation = null;
-            next?.Invoke();
-        }
-
-        private static async ETVoid Observe(ETTask<T> task)
-        {
-            await task;
+            SetResult();
         }
     }
 
