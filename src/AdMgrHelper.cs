@@ -152,6 +152,7 @@ public static class AdMgrHelper
 
     static void OnAdLoadFail(EADSDKType type, string data)
     {
+        HandleAdFail(type, data);
 
         DottingReport(type, "LoadFail");
     }

@@ -297,11 +297,39 @@ public class BroadcastTests : IDisposable
         }
     }
 
+    // On the hat's level every actor's hat shows; it carries others (its collider is on) only on the host's
+    // client.
+    [Fact]
+    public void OnTheHatLevelEveryHatShowsAndCarriesOnlyOnTheHostsClient()
+    {
+        foreach (bool host in new[] { false, true })
+        {
+            using (Bot bot = Room(host))
+            {
+                Go(bot, 8);
+                Assert.Equal("M_8_2", SceneManager.GetActiveScene().name);
+                Assert.All(GameController.Instance.allActors.Values, actor =>
+                {
+                    Hat hat = actor.GetComponentInChildren<Hat>();
+                    Assert.True(hat.GetComponent<SpriteRenderer>().enabled);
+                    Assert.Equal(host, hat.GetComponent<EdgeCollider2D>().enabled);
+                });
+            }
+        }
+    }
+
     // The bot matches first, so it is RoomID 0: the host, who picks the maps; this player mirrors it.
-    private static Bot Room()
+    // Unless this player is to be the host: then it matches first.
+    private static Bot Room(bool hostHere = false)
     {
         World.Boot();
         Bot bot = new Bot();
+        if (hostHere)
+        {
+            World.EnterRoom(bot);
+            Loaded(bot);
+            return bot;
+        }
         bot.Call<G2C_StartMatch>(new C2G_StartMatch { Bundle = new GamerBundle { Name = "0" } });
         World.Do("click UIManager/UIHomePage/StartMatch");
         World.Do("click UIManager/Shop/Btn_Close");
@@ -315,7 +343,7 @@ public class BroadcastTests : IDisposable
     private static void Go(Bot bot, int mapId)
     {
         bot.Send(new C2MP_Actor_LevelCompleted_Ntt { MapId = mapId });
-        Assert.True(World.Until(() => SceneManager.GetActiveScene().name == "M_" + mapId));
+        Assert.True(World.Until(() => SceneManager.GetActiveScene().name == MapConfigMgr.TryGet(mapId).MapName));
         Loaded(bot);
         UnityHost.Run(5.2f);
     }

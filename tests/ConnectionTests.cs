@@ -24,6 +24,9 @@ public class ConnectionTests
             Assert.True(World.Until(() => World.Active("UIManager/UIHomePage/KickPage")));
             Assert.Equal(GameState.BACKMAINPAGE, GameControllerComponent.curGameState);
             Assert.Empty(GameController.Instance.allActors);
+            // The rest of the room get the kicked player's leave, and the last one left its end.
+            bot.Wait<MP2C_Actor_LeaveGame_Ntt>(m => m.UserID == me);
+            bot.Wait<MP2C_Actor_LevelFailed_Ntt>();
 
             // A second kick reaches the home page: ignored (it arrives before the drop below).
             World.Do("click UIManager/UIHomePage/KickPage/Btn_Close");

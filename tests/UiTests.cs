@@ -30,9 +30,12 @@ public class UiTests
     public void TipRisesAndHidesAndMessageBoxesRunTheButtonPressed()
     {
         World.Boot();
+        Text tip = World.Find("UIManager/Tips/Text").GetComponent<Text>();
+        UnityHost.Frame(); // the crown wires its button in Start, a frame after the page shows
+        World.Do("click UIManager/UIHomePage/Crown");
+        Assert.Equal(("通关所有关卡获得", Color.red, FontStyle.Bold), (tip.text, tip.color, tip.fontStyle));
         World.StartMatching();
         World.Do("click UIManager/UIHomePage/Buttons/Btn_Setting");
-        Text tip = World.Find("UIManager/Tips/Text").GetComponent<Text>();
         RectTransform rect = tip.GetComponent<RectTransform>();
         Vector2 origin = rect.anchoredPosition;
         Assert.True(tip.gameObject.activeInHierarchy);
@@ -78,7 +81,7 @@ public class UiTests
         CSJInterstitialADMgr inter = new GameObject("Inter").AddComponent<CSJInterstitialADMgr>();
         AdMgrHelper.Init();
         Umeng.Analytics.Calls.Clear();
-        int success = 0, show = 0, close = 0;
+        int success = 0, show = 0, close = 0, fail = 0;
 
         // Unknown names are skipped; each callback runs once, repeated events don't run it again.
         gdt.MarkCachedForTest();
@@ -91,9 +94,12 @@ public class UiTests
         ADMgr.Instance.TriggerADClose(EADSDKType.GDTReward, "");
         Assert.Equal((1, 1, 1), (success, show, close));
 
-        // The first known network has none: it is asked to load, the next one is not tried.
-        Assert.False(AdMgrHelper.ShowAD(3, () => success++));
+        // The first known network has none: it is asked to load, the next one is not tried; the failed load
+        // runs the fail callback once.
+        Assert.False(AdMgrHelper.ShowAD(3, () => success++, () => fail++));
         Assert.Equal("Event(ev_ADReward_GDTReward_LoadFail)", Umeng.Analytics.Calls.Last());
+        ADMgr.Instance.TriggerADLoadFail(EADSDKType.GDTReward, "");
+        Assert.Equal(1, fail);
         Assert.True(csj.HasCached());
         // A completion of another kind of ad drops the reward callback without running it.
         ADMgr.Instance.TriggerADComplete(EADSDKType.CSJInterstitial, "");

@@ -15,7 +15,7 @@ public static class Program
     private const string Usage =
         "usage: Host [DATA_FOLDER]   (env CONFIG_URL, default http://127.0.0.1:10080/; env HOST_DATA)\n" +
         "commands: click PATH | down PATH | up PATH | drag PATH X Y | type PATH TEXT | slide PATH VALUE |\n" +
-        "          touch PATH PATH | untouch PATH PATH | wait SECONDS | show | quit";
+        "          touch PATH PATH | untouch PATH PATH | wait SECONDS | show | pause | resume | quit";
 
     private static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
     private static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -140,7 +140,13 @@ public static class Program
             case "show":
                 Show();
                 break;
+            case "pause":
+            case "resume":
+                // The app loses or regains the focus.
+                UnityHost.Pause(words[0] == "pause");
+                break;
             case "quit":
+                UnityHost.Quit();
                 quit = true;
                 break;
             default:

@@ -75,6 +75,9 @@ namespace GameServerStandIn
                     return false;
                 }
                 Send(client, new G2C_Actor_KickGamer_Ntt());
+                // The kicked gamer leaves its queue and room as a dropped one does.
+                LeaveQueue(client);
+                LeaveRoom(client);
                 return true;
             }
         }

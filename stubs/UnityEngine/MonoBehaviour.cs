@@ -25,6 +25,8 @@ namespace UnityEngine
                 m_Awoken = true;
                 UnityHost.s_Behaviours.Add(this);
                 UnityHost.Send(this, "Awake");
+                // The app is running: a script hears that it is not paused just after its Awake.
+                UnityHost.Send(this, "OnApplicationPause", false);
             }
             if (enabled && !m_EnableCalled && !m_Destroyed && gameObject.activeInHierarchy)
             {

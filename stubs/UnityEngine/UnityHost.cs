@@ -1,4 +1,5 @@
-// Part of the plain stand-in for the Unity engine: the host API (frames, scenes, resources, input, contacts).
+// Part of the plain stand-in for the Unity engine: the host API (frames, scenes, resources, input, contacts,
+// the app's pause and quit).
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -114,6 +115,29 @@ namespace UnityEngine
                 if (realTime)
                 {
                     Thread.Sleep(TimeSpan.FromSeconds(deltaTime));
+                }
+            }
+        }
+
+        // The app loses (true) or regains (false) the focus: every live script hears OnApplicationPause.
+        public static void Pause(bool paused)
+        {
+            SendToLive("OnApplicationPause", paused);
+        }
+
+        // The app quits: every live script hears OnApplicationQuit.
+        public static void Quit()
+        {
+            SendToLive("OnApplicationQuit", null);
+        }
+
+        static void SendToLive(string message, object arg)
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+            {
+                if (Live(mb))
+                {
+                    Send(mb, message, arg);
                 }
             }
         }
