@@ -395,6 +395,7 @@ public class Actor : MonoBehaviour {
 
                 GameControllerComponentSystem.BrocastActorMessage(GameControllerComponent.Instance, 
                     BrocastType.GravityGun, list, null, null);
+                return;
             }
 
             // Runs every physics tick while holding and releases the target once it passes the

@@ -250,11 +250,11 @@ public class ActorActionInput : BaseUI
         switch (type)
         {
             case SkillType.Invincible:
-                // On Bullet and GravityGun maps, Invincible returns here. The map's own shoot or
-                // gravity gun control stays visible, and ActorSkillSwitch below is not reached.
+                // On Bullet and GravityGun maps the map's own shoot or gravity gun control stays
+                // visible.
                 if(PlayerController.Instance.curMapconfig.MapType == MapType.Bullet || PlayerController.Instance.curMapconfig.MapType == MapType.GravityGun)
                 {
-                    return;
+                    break;
                 }
                 gravityGun.SetActive(false);
                 shoot.SetActive(false);

@@ -86,7 +86,10 @@ public class BallManager : MonoBehaviour
     void OnDestroy()
     {
         ballList.Clear();
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 
     public void GameOver()

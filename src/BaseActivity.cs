@@ -60,11 +60,12 @@ public class BaseActivity : BaseUI {
                 } else {
                     Button[] buttons=obj.GetComponentsInChildren<Button>(true);
                     foreach (Button _b in buttons) {
-                        // The button tagged "CloseButton" advances the queue when clicked.
+                        // The first button tagged "CloseButton" advances the queue when clicked.
                         if (_b.CompareTag ("CloseButton")) {
                             button = _b;
                             _b.onClick.AddListener(DestroyMe);
                             showedObjets.Add (obj, _b);
+                            break;
                         }
                     }                    
                 }

@@ -90,7 +90,10 @@ public class BulletManager : MonoBehaviour
             gamer.actor.isHide = false;
         }
 
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 
     /// <summary>
@@ -268,6 +271,10 @@ public class BulletManager : MonoBehaviour
                 }
             }
             gamerTrans.TryGetValue(msg.IParams[1], out gamer);
+            if (gamer == null)
+            {
+                return;
+            }
             gamer.gameObject.layer = 13;
             gamer.GetComponent<Actor>().isHide = true;
             // The first child of "Self" is set as well, since this loop only reaches direct

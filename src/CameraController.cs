@@ -176,9 +176,9 @@ public class CameraController : MonoBehaviour
     {
         if ((msg as VoiceStateChangeMessage).voiceOpen)
         {
-            // Ducking scales the current volume, for example 0.8 becomes 0.24. Turning voice off
-            // restores the stored unscaled volume.
-            audioSource.volume *= voiceVolume;
+            // Ducking scales the stored unscaled volume, for example 0.8 becomes 0.24. Turning
+            // voice off restores it.
+            audioSource.volume = volume * voiceVolume;
             gameVoiceOpen = true;
         }
         else

@@ -10,15 +10,17 @@ public class FitCameraRect : MonoBehaviour
     float mDevelopRate;
     float mScreenRate;
     // 摄像机当前比例高与开发比例高的百分比
-    float cameraRectHeightRate = developHeight / (developWidth / Screen.width * Screen.height);
+    float cameraRectHeightRate;
     // 摄像机当前比例宽与开发比例宽的百分比
-    float cameraRectWidthRate = developWidth / (developHeight / Screen.height * Screen.width);
+    float cameraRectWidthRate;
 
     Camera cam;
 	void Awake () 
     {
         mDevelopRate = developHeight / developWidth;
         mScreenRate = (float)Screen.height / Screen.width;
+        cameraRectHeightRate = developHeight / (developWidth / Screen.width * Screen.height);
+        cameraRectWidthRate = developWidth / (developHeight / Screen.height * Screen.width);
         FitCamera();
         CreateNewCamera();
     }
@@ -30,6 +32,7 @@ public class FitCameraRect : MonoBehaviour
         // Sits behind the main camera, renders nothing and clears the whole screen to black, so
         // the bars around the fitted rect are black.
         cam.depth = -1;
+        cam.clearFlags = CameraClearFlags.SolidColor;
         cam.backgroundColor = Color.black;
         cam.cullingMask = 0;
     }

@@ -181,9 +181,10 @@ public class GameController : MonoBehaviour
             MapConfigMgr.RemoveMap(map.Id);
             m_level++;
             // A new level clears failures and restarts the 120-second countdown, which drops by
-            // one each second.
+            // one each second; the previous level's countdown is stopped first.
             failCount = 0;
             exitTime = 120;
+            StopAllCoroutines();
             StartCoroutine(MiddleExitTime());
         }
     }
@@ -238,9 +239,9 @@ public class GameController : MonoBehaviour
             voteYes++;
         else
             voteNo++;
-        // The vote ends once the ballots equal the current actor count. A removal during a vote
+        // The vote ends once the ballots reach the current actor count. A removal during a vote
         // lowers that count.
-        if (voteNo + voteYes == allActors.Values.Count)
+        if (voteNo + voteYes >= allActors.Values.Count)
             GlobalMessage.MessagingSystem.Instance.QueueMessage(new GlobalMessage.VoteEndMessage());
     }
 

@@ -21,10 +21,15 @@ public class GlobalData : MonoBehaviour
 
     private void Awake()
     {
-        // Only the first instance is stored, but every instance is kept across scene loads.
+        // Only the first instance is stored and kept across scene loads; a later one removes itself.
         if (Instance == null)
         {
             Instance = this;
+        }
+        else
+        {
+            Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject);
     }

@@ -96,8 +96,9 @@ public class Gun : MonoBehaviour
         #region 由按键发射
         if (Input.GetKeyDown(KeyCode.E) || fire)
         {
-            // The bullet must be ready and the gun's trigger must be clear of any overlap.
-            if (localBullet.GetComponent<Bullet>().canShoot && canShoot)
+            // A bullet must be registered and ready, and the gun's trigger must be clear of any
+            // overlap.
+            if (localBullet != null && localBullet.GetComponent<Bullet>().canShoot && canShoot)
             {
                 fire = false;
                 localBullet.GetComponent<CircleCollider2D>().enabled = true;

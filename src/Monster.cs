@@ -43,8 +43,8 @@ public class Monster : Singleton<Monster>
         {
             transform.localScale = new Vector3(-1, transform.localScale.y, transform.localScale.z);
         }
-        // Moves only when every actor's x scale equals the monster's.
-        if (IsChase())
+        // Moves only when there are actors and every actor's x scale equals the monster's.
+        if (m_actor.Count > 0 && IsChase())
         {
             MoveToTarget();
 
@@ -86,8 +86,8 @@ public class Monster : Singleton<Monster>
     /// </summary>
     private int GetTarget()
     {
-        // Keeps the actor with the smallest squared distance; on a tie the earlier actor wins.
-        // Returns 0 when the list is empty.
+        // Keeps the list index of the actor with the smallest squared distance; on a tie the
+        // earlier actor wins. Returns 0 when the list is empty.
         int targetId=0;
         float min = 0;
         bool isMax = false;
@@ -98,13 +98,13 @@ public class Monster : Singleton<Monster>
                 if (Vector3.SqrMagnitude(transform.position - actor.transform.position) < min)
                 {
                     min = Vector3.SqrMagnitude(transform.position - actor.transform.position);
-                    targetId = actor.id;
+                    targetId = m_actor.IndexOf(actor);
                 }
             }
             else
             {
                 min = Vector3.SqrMagnitude(transform.position - actor.transform.position);
-                targetId = actor.id;
+                targetId = m_actor.IndexOf(actor);
                 isMax = true;
             }
         }

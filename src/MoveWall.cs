@@ -124,7 +124,7 @@ public class MoveWall : MonoBehaviour
             m_rb.velocity = new Vector2(wallSpeed, m_rb.velocity.y);
             if (transform.position.x > rightx)
             {
-                transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y, transform.localScale.z);
+                transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
                 isLeft = true;
             }
         }

@@ -133,14 +133,14 @@ public class NumberBoxVl : MonoBehaviour
         {
             numberSprite.sprite= Resources.LoadAll<Sprite>("Num")[number];
         }
-        // When empty the box only moves down, so a box below its start stays Static until loaded.
+        // When empty a box below its start rises back to it; otherwise it stays Static.
         if (count == 0)
         {
             rb.bodyType = RigidbodyType2D.Static;
-            if (initialY < transform.position.y)
+            if (initialY > transform.position.y)
             {
                 rb.bodyType = RigidbodyType2D.Kinematic;
-                rb.velocity = new Vector2(rb.velocity.x, -vlSpeed);
+                rb.velocity = new Vector2(rb.velocity.x, vlSpeed);
                 return;
             }
         }

@@ -307,10 +307,10 @@ public class PlayerController : MonoBehaviour
             }
 
             // On the first step after losing front and ground contact, the run speed is applied
-            // once. jumpRun then blocks it until contact returns.
+            // once in the stick's direction. jumpRun then blocks it until contact returns.
             if (jumpRun && !canForward)
             {
-                rb.velocity = new Vector2(runSpeed - velocity_X, rb.velocity.y);
+                rb.velocity = new Vector2(value * runSpeed - velocity_X, rb.velocity.y);
                 jumpRun = false;
             }
         }
@@ -345,7 +345,7 @@ public class PlayerController : MonoBehaviour
             jumpCount--;
         }
 
-        if (jumpCount == 0 && isGround)
+        else if (jumpCount == 0 && isGround)
         {
             rb.velocity = new Vector2(rb.velocity.x * 2.5f - velocity_X, jumpSpeed);
         }

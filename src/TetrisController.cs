@@ -54,6 +54,10 @@ public class TetrisController : Singleton<TetrisController> {
 
     protected override void Awake() {
         base.Awake();
+        // A second controller only removes itself.
+        if (s_Instance != this) {
+            return;
+        }
         m_acotr = new List<Actor>(GameController.Instance.allActors.Values);
         Instantiate(m_tetrisMap);
         // One slot per actor id, so ids must stay within 0..5.
@@ -125,10 +129,10 @@ public class TetrisController : Singleton<TetrisController> {
     }
 
     /// <summary>
-    /// Only the sides and the bottom are bounded; y is not capped at the top.
+    /// The board's cells: columns 0 to 22, rows 0 to 13.
     /// </summary>
     public bool IsInsideMap(Vector2 pos) {
-        return pos.x >= 0 && pos.y >= 0 && pos.x < k_maxColumns;
+        return pos.x >= 0 && pos.y >= 0 && pos.x < k_maxColumns && pos.y < k_maxRows;
     }
 
     public bool IsValidMap(Transform t) {

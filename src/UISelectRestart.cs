@@ -35,8 +35,8 @@ public class UISelectRestart : BaseUI
     // 检测是否全员点击对应ActorId的按钮
     private void Update()
     {
-        // Votes are only evaluated once at least four avatars have been shown.
-        if (_count < 4) return;
+        // Votes are only evaluated once an avatar has been shown for every actor.
+        if (_count < GameController.Instance.allActors.Count) return;
         var idCount = GameController.Instance.allActors.Count;
         // Both the avatar count and the local vote value must equal the number of actors.
         if (_count.Equals(idCount) && _actor.voteRestartId.Equals(idCount))

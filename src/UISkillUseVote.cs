@@ -16,7 +16,8 @@ public class UISkillUseVote : BaseUI {
     private float record;
     private bool yes;
 
-    private void Start() {
+    protected override void Start() {
+        base.Start();
         // realtimeSinceStartup ignores timeScale, so the limit runs even while the game is paused.
         time = Time.realtimeSinceStartup;
         MessagingSystem.Instance.AttachListener(typeof(VoteEndMessage), HandleVoteEndMessage);

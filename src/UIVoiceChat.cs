@@ -95,8 +95,9 @@ public class UIVoiceChat : BaseUI
             new GlobalMessage.VoiceStateChangeMessage(enableVoice));
     }
 
-    private void Start()
+    protected override void Start()
     {
+        base.Start();
         string roomId = Game.Scene.GetComponent<GameControllerComponent>().RoomId.ToString();
         string uuid = Game.Scene.GetComponent<GamerComponent>().myGamer.UserID.ToString();
 

@@ -52,6 +52,17 @@ public class BroadcastTests : IDisposable
             float behind = sender.transform.localScale.x > 0 ? -0.5f : 0.5f;
             Assert.True(Near(Key.s_Instace.transform.position, new Vector3(at.x + behind, at.y + 0.5f, at.z)));
 
+            // This client's monster chases the actor nearest to it (this one, up to its left) as the
+            // host's does, once both face it; the other reports itself further off.
+            Actor me = PlayerController.Instance.actor;
+            Vector3 stand = me.transform.position;
+            me.transform.position = new Vector3(52, 4, 0);
+            Move("Btn_Left");
+            bot.Send(new C2MP_Actor_SyncPR_Ntt { Data = new GamerData { UserID = bot.UserID, X = 40, Y = -3, RY = 0 } });
+            Relayed(() => Pos("Monster").y > 1);
+            Move("Btn_Right");
+            me.transform.position = stand;
+
             // Buttons: wall 0 shrinks and comes back, wall 1 flattens for good; player button 0
             // shrinks the sender; don't-touch button 1 goes dark; the number boxes count the sender.
             Row(bot, BrocastType.WallButton, 1, 0);
@@ -75,6 +86,15 @@ public class BroadcastTests : IDisposable
             Row(bot, BrocastType.BoxVertical, (int)BoxAction.Stop2Pull);
             Relayed(() => Lit("PlayerButtons/Button0") && Number("Boxes/BoxVl") == "Num_2");
             Assert.Equal("Num_2", Number("Boxes/BoxHl"));
+            // Were the lift one that sinks, left below its start it rises back to it.
+            GameObject lift = Find("Boxes/BoxVl");
+            lift.GetComponent<NumberBoxVl>().isBottom = true;
+            lift.transform.position += new Vector3(0, -1, 0);
+            UnityHost.Frame(Time.fixedDeltaTime);
+            Assert.Equal(RigidbodyType2D.Kinematic, lift.GetComponent<Rigidbody2D>().bodyType);
+            Assert.True(lift.GetComponent<Rigidbody2D>().velocity.y > 0);
+            lift.GetComponent<NumberBoxVl>().isBottom = false;
+            lift.transform.position += new Vector3(0, 1, 0);
             UnityHost.Run(2.1f);
             Assert.Equal(new Vector3(1, 4, 1), Find("Walls/Wall0").transform.localScale);
             Assert.Equal(0f, Find("Walls/Wall1").transform.localScale.y, 3);
@@ -168,7 +188,14 @@ public class BroadcastTests : IDisposable
             }
             Relayed(() => Near(shape.Find("Block1").position - shape.position, new Vector3(0, 1, 0)));
             Assert.Equal(1, shape.position.x);
+            // Raised to the top row, its upper blocks above the board: it may not go left there, then drops.
             float y = shape.position.y;
+            shape.position = new Vector3(1, 13, 0);
+            Row(bot, BrocastType.TetrisInput, 0);
+            Row(bot, BrocastType.TetrisInput, 3);
+            Relayed(() => shape.position.y == 12);
+            Assert.Equal(1, shape.position.x);
+            shape.position = new Vector3(1, y, 0);
             Row(bot, BrocastType.TetrisInput, 3);
             Row(bot, BrocastType.TetrisInput, 3);
             Relayed(() => shape.position.y <= y - 2);
@@ -369,6 +396,14 @@ public class BroadcastTests : IDisposable
             message.FParams.AddRange(new[] { 0.2f, 0.4f, 0.6f, 1f });
         }
         bot.Send(message);
+    }
+
+    // A press of this player's move button, held for a frame.
+    private static void Move(string button)
+    {
+        World.Do("down UIManager/ActionButton/Move1/" + button);
+        UnityHost.Frame();
+        World.Do("up UIManager/ActionButton/Move1/" + button);
     }
 
     // Waits, while the server relays, for the receiver's effect.

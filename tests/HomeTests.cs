@@ -121,7 +121,15 @@ public class HomeTests
             Assert.Equal("还有" + left + "秒可以退出", Txt("UIManager/Tips/Text"));
             Assert.Equal("M_0", SceneManager.GetActiveScene().name);
 
-            UnityHost.Run(120);
+            // The next level, reached before the countdown ended, counts its two minutes once.
+            UnityHost.Run(30);
+            LevelTests.Play(bot);
+            LevelTests.GoTo(bot, 7);
+            UnityHost.Run(30);
+            Assert.InRange(GameController.Instance.exitTime, 89, 91);
+            Do("click UIManager/InpuContent/Btn_Setting");
+
+            UnityHost.Run(90);
             Do("click UIManager/Setting/Btn_Exit");
             bot.Wait<MP2C_Actor_LeaveGame_Ntt>(m => m.UserID == me);
             Assert.True(World.Until(() => World.Active("UIManager/UIHomePage")), "not back home");
@@ -196,6 +204,14 @@ public class HomeTests
             Do("click " + voice + "voiceBtn");
             Assert.True(gme.SpeakerEnabled);
             Assert.Equal(0.3f, sound.volume, 3);
+            Assert.Equal(0.3f, music.volume, 3);
+
+            // Voice off into the next level, whose music starts ducked: voice on ducks it no further.
+            Do("click " + voice + "voiceBtn");
+            LevelTests.Play(bot);
+            LevelTests.GoTo(bot, 7);
+            music = CameraController.s_Instance.GetComponent<AudioSource>();
+            Do("click " + voice + "voiceBtn");
             Assert.Equal(0.3f, music.volume, 3);
         }
     }

@@ -61,7 +61,10 @@ public class LevelTests
                 Assert.Equal(code == 5 || code == 8 || code == 10, World.Active("UIManager/SkillUseVote"));
                 if (code == 5)
                 {
+                    AudioSource sound = AudioManager.s_Instance.GetComponent<AudioSource>();
+                    sound.clip = null;
                     World.Do("click UIManager/SkillUseVote/Btn_Yes");
+                    Assert.Equal("button", sound.clip.name);
                     bot.Wait<C2C_Actor_Brocast>(b => b.Type == 8 && b.IParams[0] == 1);
                     Assert.True(World.Active("UIManager/SkillUseVote"));
                     bot.Send(new C2C_Actor_Brocast { Type = 8, IParams = { 0 } });
@@ -81,35 +84,47 @@ public class LevelTests
         }
     }
 
-    // The restart vote counts once four avatars are shown: a room of four, on a server stand-in of its own.
+    // A room of three, on a server stand-in of its own: the restart vote counts once every player's avatar
+    // is shown; a skill vote ends once the ballots reach the players left, though a voter left.
     [Fact]
-    public void TheRestartVoteOfEveryPlayerRestartsTheLevelForAllUncounted()
+    public void TheRestartVoteOfEveryPlayerRestartsTheLevelUncountedAndAVoteEndsWithThePlayersLeft()
     {
         int port = World.Port + 1;
-        Process server = World.StartServer(port, World.HttpPort + 1, 4);
+        Process server = World.StartServer(port, World.HttpPort + 1, 3);
         var peers = new List<Bot>();
         try
         {
             World.Boot(World.HttpPort + 1);
             World.StartMatching();
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 2; i++)
             {
                 peers.Add(new Bot(port));
                 peers[i].Send(new C2G_StartMatch { Bundle = new GamerBundle { Name = "0" } });
             }
-            Assert.True(World.Until(() => GameController.Instance.allActors.Count == 4 && SceneManager.GetActiveScene().name == "M_0"));
+            Assert.True(World.Until(() => GameController.Instance.allActors.Count == 3 && SceneManager.GetActiveScene().name == "M_0"));
             peers.ForEach(p => p.Send(new C2MP_Actor_LoadSceneOver_Ntt()));
             Assert.True(World.Until(() => GameControllerComponent.curGameState == GameState.InGame));
 
             peers.ForEach(p => p.Send(new C2C_Actor_Brocast { Type = 9 }));
             Transform avatars = World.Find("UIManager/UISelectRestart/Middle/PlayerImage").transform;
-            Assert.True(World.Until(() => avatars.childCount == 3));
+            Assert.True(World.Until(() => avatars.childCount == 2));
             Assert.False(World.Until(() => GameController.Instance.resetType != 0, 0.3f));
             World.Do("click UIManager/UISelectRestart/Btn_Restart");
             World.Do("click UIManager/UISelectRestart/Bottom/Btn_Yes");
             peers.ForEach(p => p.Wait<MP2C_Actor_LevelReset>(r => r.Type == 3));
             Assert.True(World.Until(() => Text(Promt) == Reasons[2]));
             Assert.Equal(0, GameController.Instance.failCount);
+
+            // Both others vote yes (the server relayed both), then one of them leaves; the last ballot ends it.
+            UIManager.Instance.ShowUI("SkillUseVote");
+            peers.ForEach(p => p.Send(new C2C_Actor_Brocast { Type = 8, IParams = { 1 } }));
+            peers[0].Wait<C2C_Actor_Brocast>(b => b.Type == 8);
+            peers[0].Wait<C2C_Actor_Brocast>(b => b.Type == 8);
+            peers[0].Send(new C2MP_Actor_LeaveGame_Ntt());
+            Assert.True(World.Until(() => GameController.Instance.allActors.Count == 2));
+            World.Do("click UIManager/SkillUseVote/Btn_Yes");
+            Assert.True(World.Until(() => !World.Active("UIManager/SkillUseVote"), 1));
+            Assert.Equal("投票结果：开启技能", Text(Tip));
         }
         finally
         {
@@ -159,6 +174,13 @@ public class LevelTests
             Assert.False(World.Active(Buttons + "Jump"));
             long me = Game.Scene.GetComponent<GamerComponent>().myGamer.UserID;
             bot.Wait<C2C_Actor_Brocast>(b => b.Type == 1 && b.IParams[0] == (int)SkillType.Aircraft && b.UserID == me);
+
+            // Invincible on the bullet map: applied, and the map's shoot control stays.
+            LocalDB.SetSkillCount(SkillType.Invincible, 1);
+            GoTo(bot, 6);
+            UseSkill(1);
+            Assert.True(PlayerController.Instance.IsInvincible);
+            Assert.True(World.Active(Buttons + "Shoot"));
         }
     }
 
@@ -266,7 +288,7 @@ public class LevelTests
 
     // The bot's client has loaded the map as well: the room plays once the game has loaded it (and met
     // the condition).
-    private static void Play(Bot bot, Func<bool> loaded = null)
+    internal static void Play(Bot bot, Func<bool> loaded = null)
     {
         bot.Send(new C2MP_Actor_LoadSceneOver_Ntt());
         Assert.True(World.Until(() => (loaded == null || loaded()) && GameControllerComponent.curGameState == GameState.InGame
@@ -274,7 +296,7 @@ public class LevelTests
     }
 
     // The bot reports the level done naming the next map, as the host's client does; both play it.
-    private static void GoTo(Bot bot, int mapId)
+    internal static void GoTo(Bot bot, int mapId)
     {
         bot.Send(new C2MP_Actor_LevelCompleted_Ntt { MapId = mapId });
         Play(bot, () => SceneManager.GetActiveScene().name == "M_" + mapId);

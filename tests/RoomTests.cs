@@ -52,6 +52,10 @@ public class RoomTests
     public void StartMatchesAfterTheShopCountsToTimeoutAndASecondPressCancels()
     {
         World.Boot();
+        // A popup with a second close button: the first one tagged closes it.
+        GameObject second = new GameObject("Btn_Close2") { tag = "CloseButton" };
+        second.AddComponent<Button>();
+        second.transform.SetParent(World.Find("UIManager/Shop").transform);
         World.Do("click UIManager/UIHomePage/StartMatch");
         Assert.True(World.Active("UIManager/Shop"));
         Assert.Equal("", Text("UIManager/UIHomePage/MatchText"));
@@ -128,7 +132,22 @@ public class RoomTests
 
             World.Do("down UIManager/ActionButton/Move1/Btn_Left");
             UnityHost.Run(0.1f);
-            Assert.True(me.actor.GetComponent<Rigidbody2D>().velocity.x < 0 && !me.actor.faceRight);
+            Rigidbody2D body = me.actor.GetComponent<Rigidbody2D>();
+            float run = body.velocity.x;
+            Assert.True(run < 0 && !me.actor.faceRight);
+            // A jump from the ground speeds the run up 2.5 times; off the ground (lifted, as there is
+            // no physics), the run keeps the stick's direction. One physics step a frame; the button's
+            // request is taken the frame after it.
+            World.Do("down UIManager/ActionButton/Jump/Btn_Jump");
+            UnityHost.Frame(Time.fixedDeltaTime);
+            UnityHost.Frame(Time.fixedDeltaTime);
+            Assert.Equal(run * 2.5f, body.velocity.x, 3);
+            Vector3 ground = me.actor.transform.position;
+            me.actor.transform.position = ground + new Vector3(0, 10, 0);
+            UnityHost.Frame(Time.fixedDeltaTime);
+            UnityHost.Frame(Time.fixedDeltaTime);
+            Assert.Equal(run, body.velocity.x, 3);
+            me.actor.transform.position = ground;
             Vector3 at = me.actor.transform.position;
             bot.Wait<MP2C_Actor_SyncPR_Ntt>(m => m.GamerDatas[0].UserID == me.UserID && m.GamerDatas[0].RY == 0 && m.GamerDatas[0].X == at.x);
             World.Do("up UIManager/ActionButton/Move1/Btn_Left");
@@ -141,6 +160,9 @@ public class RoomTests
             UnityHost.Run(1f);
             Assert.Equal(from + 6, other.actor.transform.position.x, 2);
             Assert.False(other.actor.faceRight);
+            // A sync that names a user unknown here first still reaches the others.
+            Gamers.SyncGamers(new MP2C_Actor_SyncPR_Ntt { GamerDatas = { new GamerData { UserID = -1 }, new GamerData { UserID = bot.UserID, X = from + 3, Y = -2 } } });
+            Assert.Equal(from + 3, other.targetPos.x);
 
             // In, out and in again through the door's buttons; the bot sees each.
             AtTheOpenDoor();

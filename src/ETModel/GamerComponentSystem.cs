@@ -108,7 +108,7 @@ namespace ETModel
             {
                 if(self.Get(gamers[i].UserID) == null)
                 {
-                    return;
+                    continue;
                 }
 
                 // Only remote gamers take server pose data. The local player drives its own.

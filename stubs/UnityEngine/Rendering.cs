@@ -4,10 +4,17 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum CameraClearFlags
+    {
+        Skybox = 1,
+        SolidColor = 2,
+    }
+
     public class Camera : Behaviour
     {
         public int cullingMask = -1;
         public float depth;
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = Color.black;
         public Rect rect = new Rect(0, 0, 1, 1);
         public float orthographicSize = 5f;
