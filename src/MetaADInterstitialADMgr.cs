@@ -36,8 +36,8 @@ class MetaAdInterstitialADMgr : CADManager<MetaAdInterstitialADMgr>
         try
         {
             m_IsDebug = Debug.isDebugBuild;
-            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            using AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            using AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             _plugin = new AndroidJavaClass("com.dordabex.metaad.MetaAdBridge");
             if (_plugin != null)
             {

@@ -86,6 +86,8 @@ public class NewUIActorMove : MonoBehaviour, IPointerUpHandler, IPointerDownHand
     }
 
     public void OnDrag (PointerEventData eventData) {
+        // Only the joystick follows a drag; the slider takes its own.
+        if (type != ControllerMode.RemoteSensing) return;
         Vector2 temPos = Vector2.zero;
         // 横向
         float _posX = eventData.position.x - orginPos.x;
@@ -133,7 +135,7 @@ public class NewUIActorMove : MonoBehaviour, IPointerUpHandler, IPointerDownHand
                 slider.interactable = false;
                 background.SetActive(true);
                 handleSlideArea.SetActive(false);
-                slider.interactable = true;
+                slider.interactable = false;
                 break;
         }
     }

@@ -135,8 +135,8 @@ public class UIEnd : BaseActivity
 
     private void OnBackGamoLogin()
     {
-        // Cancels only after the server has answered the match request.
-        if (mAlock && isMatch)
+        // Cancels a match request that is pending or running.
+        if (mAlock)
             CancelMatch();
         AdMgrHelper.ShowAD(ClientStaticConfig.Instance.EnableBackToGamelogin);
         GameController.Instance.BackToMain();
@@ -168,7 +168,18 @@ public class UIEnd : BaseActivity
         {
             request.Bundle.Name = "0";
         }
-        await SessionComponent.Instance.Session.Call(request);
+        try
+        {
+            await SessionComponent.Instance.Session.Call(request);
+        }
+        catch (RpcException)
+        {
+            // The request failed or the session closed: a later press may try again.
+            mAlock = false;
+            return;
+        }
+        // Cancelled or left while the request was pending: the reply starts nothing.
+        if (!mAlock) return;
         isMatch = true;
         // First tick is immediate, then once per second.
         InvokeRepeating("UpdateMatch", 0, 1);

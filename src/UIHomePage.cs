@@ -149,7 +149,16 @@ public class UIHomePage : BaseActivity
             m2C_TestResponse.Bundle.Name = "0";
         }
 
-        await SessionComponent.Instance.Session.Call(m2C_TestResponse);
+        try
+        {
+            await SessionComponent.Instance.Session.Call(m2C_TestResponse);
+        }
+        catch (RpcException)
+        {
+            // The request failed or the session closed: a later press may try again.
+            mAlock = false;
+            return;
+        }
         isMatch = true;
 
 

@@ -65,7 +65,8 @@ public class UISelectRestart : BaseUI
         btnSelect.gameObject.SetActive(false);
 
         // Stores the count at the time of voting plus one. For example, with two avatars already
-        // shown this stores 3.
+        // shown this stores 3. ShowPlayerAvatar stores it again when this vote comes back, in the
+        // server's order, so only the last voter in that order restarts.
         _actor.voteRestartId = _count + 1;
         var send = new C2C_Actor_Brocast
         {
@@ -87,6 +88,7 @@ public class UISelectRestart : BaseUI
         avatar.GetComponent<Image>()
             .material.SetColor("_BodyColor",
                 GlobalData.Instance.colorsData[GameController.Instance.allActors[actorId].catColorId].bodyColor);
+        if (actorId == _actor.id) _actor.voteRestartId = _count + 1;
         _count++;
     }
 }

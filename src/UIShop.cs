@@ -193,7 +193,7 @@ public class UIShop : BaseActivity
                     else
                     {
                         ShowTips(TipType.Voice);
-                        useNumTxt.text = $"剩余可用：<color=red>{LocalDB.GetMicrophoneUseNum()}局</color>";
+                        useNumTxt.text = $"剩余可用：<color=red>{LocalDB.GetMicrophoneUseNum() + LocalDB.GetDayMicrophoneNum()}局</color>";
                         unLockProgTxt.text =
                             $"<color=red>永久</color>解锁语音{LocalDB.GetMicrophoneEverNum()}/{ClientStaticConfig.Instance.PermanentVoiceNumber}";
                     }
@@ -238,7 +238,7 @@ public class UIShop : BaseActivity
         }
 
         // 生成0到概率值间随机数
-        var rangeNum = Random.Range(0, probability + 1);
+        var rangeNum = Random.Range(0, probability);
 
         // 验证得出结果
         var countedP = 0;
@@ -246,7 +246,7 @@ public class UIShop : BaseActivity
         {
             // 随机数在计数概率值内
             countedP += item.Probability;
-            if (rangeNum <= countedP)
+            if (rangeNum < countedP)
             {
                 return item.Id;
             }
@@ -314,11 +314,11 @@ public class UIShop : BaseActivity
 
         for (var i = 0; i < 10; i++)
         {
-            // Ten picks. A roll equal to a running total goes to that entry.
+            // Ten picks. A roll goes to the first entry whose running total is above it.
             var rndNum = Random.Range(0, num);
             for (var j = 0; j < nums.Count; j++)
             {
-                if (rndNum <= nums[j])
+                if (rndNum < nums[j])
                 {
                     // A single-skill entry adds Num to that skill. A multi-skill entry adds Num to
                     // each of its skills and marks the draw as special.

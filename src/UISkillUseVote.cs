@@ -53,10 +53,10 @@ public class UISkillUseVote : BaseUI {
 
     private void Update()
     {
-        // The timeout is checked only every half second.
+        // The timeout is checked only every half second, of real time as the limit is.
         if (alock < 0.5f)
         {
-            alock += Time.deltaTime;
+            alock += Time.unscaledDeltaTime;
             return;
         }
         alock = 0;
@@ -70,13 +70,14 @@ public class UISkillUseVote : BaseUI {
     }
 
     /// <summary>
-    /// The outcome is handled here so it runs however the panel closes. The listener is detached
-    /// only while the messaging system still exists.
+    /// The outcome is handled here so it runs however the panel closes, but not once the messaging
+    /// system is gone (the application quitting).
     /// </summary>
     private void OnDisable()
     {
-        if (SingletonComponent<MessagingSystem>.IsAlive)
-            MessagingSystem.Instance.DetachListener(typeof(VoteEndMessage), HandleVoteEndMessage);
+        if (!SingletonComponent<MessagingSystem>.IsAlive)
+            return;
+        MessagingSystem.Instance.DetachListener(typeof(VoteEndMessage), HandleVoteEndMessage);
         TipContent.TipData tipData = new TipContent.TipData();
         if (!voted)
             Reporter.Event("ItemNoneChoose");
