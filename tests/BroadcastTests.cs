@@ -398,11 +398,11 @@ public class BroadcastTests : IDisposable
         bot.Send(message);
     }
 
-    // A press of this player's move button, held for a frame.
+    // A press of this player's move button, held for one fixed step (movement runs in FixedUpdate).
     private static void Move(string button)
     {
         World.Do("down UIManager/ActionButton/Move1/" + button);
-        UnityHost.Frame();
+        UnityHost.Run(Time.fixedDeltaTime);
         World.Do("up UIManager/ActionButton/Move1/" + button);
     }
 
