@@ -10,7 +10,7 @@ public class KSFullScreenADMgr : CADManager<KSFullScreenADMgr>
     private string AppKey = "";
     private string PosID = "";
 
-    private AndroidJavaClass _ttADJC;
+    private AndroidJavaClass _plugin;
     protected override void Awake()
     {
         base.Awake();
@@ -31,7 +31,7 @@ public class KSFullScreenADMgr : CADManager<KSFullScreenADMgr>
     public override EADSDKType SDKType { get { return EADSDKType.KSFullScreen; } }
     /// <summary>
     /// Call SetAPPKEY first, because bind sends AppKey as it is at this moment. With no current
-    /// activity nothing is bound and _ttADJC stays null, so every later call returns false.
+    /// activity nothing is bound and _plugin stays null, so every later call returns false.
     /// </summary>
     public override void InitSDK()
     {
@@ -43,15 +43,15 @@ public class KSFullScreenADMgr : CADManager<KSFullScreenADMgr>
             {
                 try
                 {
-                    _ttADJC = new AndroidJavaClass("com.dordabex.kssdk.KSADBridge");
-                    if (_ttADJC != null)
+                    _plugin = new AndroidJavaClass("com.dordabex.kssdk.KSADBridge");
+                    if (_plugin != null)
                     {
                         // enableDebug is called only in debug builds.
                         if(m_IsDebug)
-                            _ttADJC.CallStatic("enableDebug", m_IsDebug, m_IsDebug);
-                        // If bind throws, _ttADJC is already assigned, so later calls still reach
+                            _plugin.CallStatic("enableDebug", m_IsDebug, m_IsDebug);
+                        // If bind throws, _plugin is already assigned, so later calls still reach
                         // the bridge.
-                        _ttADJC.CallStatic("bind", activity, AppKey);
+                        _plugin.CallStatic("bind", activity, AppKey);
                     }
                     else
                     {
@@ -83,11 +83,11 @@ public class KSFullScreenADMgr : CADManager<KSFullScreenADMgr>
     public override bool ADShow()
     {
         base.ADShow();
-        if (_ttADJC != null)
+        if (_plugin != null)
         {
             try
             {
-                _ttADJC.CallStatic("LoadFullScreen", PosID);
+                _plugin.CallStatic("LoadFullScreen", PosID);
                 return true;
             }
             catch (Exception ex)
@@ -108,11 +108,11 @@ public class KSFullScreenADMgr : CADManager<KSFullScreenADMgr>
     /// </summary>
     public override bool HasCachedAll()
     {
-        if (_ttADJC != null)
+        if (_plugin != null)
         {
             try
             {
-                return _ttADJC.CallStatic<bool>("hasCachedFinished");
+                return _plugin.CallStatic<bool>("hasCachedFinished");
             }
             catch (Exception e)
             {

@@ -10,7 +10,7 @@ public class KSInterstitialADMgr : CADManager<KSInterstitialADMgr>
     private string AppKey = "";
     private string PosID = "";
 
-    private AndroidJavaClass _ttADJC;
+    private AndroidJavaClass _plugin;
     protected override void Awake()
     {
         base.Awake();
@@ -31,7 +31,7 @@ public class KSInterstitialADMgr : CADManager<KSInterstitialADMgr>
     public override EADSDKType SDKType { get { return EADSDKType.KSInterstitial; } }
     /// <summary>
     /// Call SetAPPKEY first, because bind sends AppKey as it is now. With no current activity,
-    /// _ttADJC stays null and every later call returns false.
+    /// _plugin stays null and every later call returns false.
     /// </summary>
     public override void InitSDK()
     {
@@ -43,15 +43,15 @@ public class KSInterstitialADMgr : CADManager<KSInterstitialADMgr>
             {
                 try
                 {
-                    _ttADJC = new AndroidJavaClass("com.dordabex.kssdk.KSADBridge");
-                    if (_ttADJC != null)
+                    _plugin = new AndroidJavaClass("com.dordabex.kssdk.KSADBridge");
+                    if (_plugin != null)
                     {
                         // enableDebug is called only in debug builds.
                         if(m_IsDebug)
-                            _ttADJC.CallStatic("enableDebug", m_IsDebug, m_IsDebug);
-                        // If bind throws, _ttADJC is already set, so later calls still go to the
+                            _plugin.CallStatic("enableDebug", m_IsDebug, m_IsDebug);
+                        // If bind throws, _plugin is already set, so later calls still go to the
                         // bridge.
-                        _ttADJC.CallStatic("bind", activity, AppKey);
+                        _plugin.CallStatic("bind", activity, AppKey);
                     }
                     else
                     {
@@ -82,11 +82,11 @@ public class KSInterstitialADMgr : CADManager<KSInterstitialADMgr>
     public override bool ADShow()
     {
         base.ADShow();
-        if (_ttADJC != null)
+        if (_plugin != null)
         {
             try
             {
-                _ttADJC.CallStatic("LoadInterAd",PosID);
+                _plugin.CallStatic("LoadInterAd",PosID);
                 return true;
             }
             catch (Exception ex)
@@ -107,11 +107,11 @@ public class KSInterstitialADMgr : CADManager<KSInterstitialADMgr>
     /// </summary>
     public override bool HasCachedAll()
     {
-        if (_ttADJC != null)
+        if (_plugin != null)
         {
             try
             {
-                return _ttADJC.CallStatic<bool>("hasCachedFinished");
+                return _plugin.CallStatic<bool>("hasCachedFinished");
             }
             catch (Exception e)
             {

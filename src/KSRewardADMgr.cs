@@ -10,7 +10,7 @@ public class KSRewardADMgr : CADManager<KSRewardADMgr>
     private string AppKey = "";
     private string PosID = "";
 
-    private AndroidJavaClass _ttADJC;
+    private AndroidJavaClass _plugin;
     protected override void Awake()
     {
         base.Awake();
@@ -30,7 +30,7 @@ public class KSRewardADMgr : CADManager<KSRewardADMgr>
     public override EADSDKType SDKType { get { return EADSDKType.KSReward; } }
     /// <summary>
     /// Call SetAPPKEY first, because bind sends AppKey as it is now. With no current activity
-    /// nothing is bound, _ttADJC stays null, and every later call returns false.
+    /// nothing is bound, _plugin stays null, and every later call returns false.
     /// </summary>
     public override void InitSDK()
     {
@@ -42,15 +42,15 @@ public class KSRewardADMgr : CADManager<KSRewardADMgr>
             {
                 try
                 {
-                    _ttADJC = new AndroidJavaClass("com.dordabex.kssdk.KSADBridge");
-                    if (_ttADJC != null)
+                    _plugin = new AndroidJavaClass("com.dordabex.kssdk.KSADBridge");
+                    if (_plugin != null)
                     {
                        // enableDebug is called only in debug builds.
                        if(m_IsDebug)
-                            _ttADJC.CallStatic("enableDebug", m_IsDebug, m_IsDebug);
-                        // If bind throws, _ttADJC is already assigned, so later calls still reach
+                            _plugin.CallStatic("enableDebug", m_IsDebug, m_IsDebug);
+                        // If bind throws, _plugin is already assigned, so later calls still reach
                         // the bridge.
-                        _ttADJC.CallStatic("bind", activity, AppKey);
+                        _plugin.CallStatic("bind", activity, AppKey);
                     }
                     else
                     {
@@ -80,11 +80,11 @@ public class KSRewardADMgr : CADManager<KSRewardADMgr>
     public override bool ADShow()
     {
         base.ADShow();
-        if (_ttADJC != null)
+        if (_plugin != null)
         {
             try
             {
-                _ttADJC.CallStatic("LoadRewardAd",PosID);
+                _plugin.CallStatic("LoadRewardAd",PosID);
                 return true;
             }
             catch (Exception ex)
@@ -105,11 +105,11 @@ public class KSRewardADMgr : CADManager<KSRewardADMgr>
     /// </summary>
     public override bool HasCachedAll()
     {
-        if (_ttADJC != null)
+        if (_plugin != null)
         {
             try
             {
-                return _ttADJC.CallStatic<bool>("hasCachedFinished");
+                return _plugin.CallStatic<bool>("hasCachedFinished");
             }
             catch (Exception e)
             {
