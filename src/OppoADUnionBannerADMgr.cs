@@ -9,7 +9,7 @@ internal class OppoADUnionBannerADMgr : CADManager<OppoADUnionBannerADMgr>
 {
     private string APPID = "YOUR_APP_ID";
 
-    private string VIDEO_POSID = "YOUR_POS_ID";
+    private string POSID = "YOUR_POS_ID";
 
     private string _userId = "user123";
 
@@ -23,7 +23,7 @@ internal class OppoADUnionBannerADMgr : CADManager<OppoADUnionBannerADMgr>
 
     public override void SetPOSID(string posID)
     {
-        VIDEO_POSID = posID;
+        POSID = posID;
     }
 
     public override EADStyle ADStyle => EADStyle.Banner;
@@ -80,8 +80,8 @@ internal class OppoADUnionBannerADMgr : CADManager<OppoADUnionBannerADMgr>
         {
             try
             {
-                UnityEngine.Debug.Log("LoadBanner: " + VIDEO_POSID);
-                _plugin.CallStatic("LoadBanner", VIDEO_POSID);
+                UnityEngine.Debug.Log("LoadBanner: " + POSID);
+                _plugin.CallStatic("LoadBanner", POSID);
             }
             catch (Exception e)
             {
@@ -201,7 +201,7 @@ internal class OppoADUnionBannerADMgr : CADManager<OppoADUnionBannerADMgr>
         {
             // The failure reaches the ad manager only when reload-on-fail is on. The bridge's
             // code_message is replaced by a fixed string.
-            if (m_WhenLoadFailIsReload == true)
+            if (m_WhenLoadFailIsReload)
             {
                 SingletonComponent<ADMgr>.Instance.TriggerADLoadFail(SDKType, "ADVideoLoadFail");
             }
