@@ -48,7 +48,7 @@ public static class AdMgrHelper
     /// Only one set of callbacks is held at a time. Each one is cleared after it runs, so it fires
     /// at most once per ShowAD call.
     /// </summary>
-    private static System.Action mSuccessCall, mdFailCall, mShowCall, mCloseCall, mSkipCall, mOnClick;
+    private static System.Action mSuccessCall, mFailCall, mShowCall, mCloseCall, mSkipCall, mOnClick;
 
     private static bool hasInit = false;
     // -1 后台请求 0 前台请求
@@ -78,7 +78,7 @@ public static class AdMgrHelper
         SwitchAdHandle(0);
 
         mSuccessCall = successCall;
-        mdFailCall = failCall;
+        mFailCall = failCall;
         mShowCall = showCall;
         mCloseCall = closeCall;
         mSkipCall = skipCall;
@@ -184,10 +184,10 @@ public static class AdMgrHelper
 
     static void HandleAdFail(EADSDKType type, string data)
     {
-        if (mdFailCall != null)
+        if (mFailCall != null)
         {
-            mdFailCall();
-            mdFailCall = null;
+            mFailCall();
+            mFailCall = null;
         }
     }
 
@@ -270,7 +270,7 @@ public static class AdMgrHelper
                     // stamp 100, now 125 gives false. Now 130 with a scene switch gives true and
                     // sets the stamp to 130.
                     int Duration = (int)(DateTime.Now - LocalDB.start_timestamp).TotalSeconds;
-                    if (Duration - timeBannerStamp >= ClientStaticConfig.Instance.MetaBannerADInterval && hadSwtichScene == true)
+                    if (Duration - timeBannerStamp >= ClientStaticConfig.Instance.MetaBannerADInterval && hadSwtichScene)
                     {
                         timeBannerStamp = Duration;
                         closeBanner = false;

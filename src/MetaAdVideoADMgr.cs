@@ -217,7 +217,7 @@ internal class MetaAdVideoADMgr : CADManager<MetaAdVideoADMgr>
         {
             // Failures reach the ad manager only when reload-on-fail is on. Otherwise they are
             // dropped here.
-            if (m_WhenLoadFailIsReload == true)
+            if (m_WhenLoadFailIsReload)
             {
                 SingletonComponent<ADMgr>.Instance.TriggerADLoadFail(SDKType, code_message);
             }

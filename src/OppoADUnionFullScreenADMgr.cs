@@ -203,7 +203,7 @@ internal class OppoADUnionFullScreenADMgr : CADManager<OppoADUnionFullScreenADMg
         {
             // Failures are forwarded only when reload-on-fail is on, and always with a fixed
             // message instead of code_message.
-            if (m_WhenLoadFailIsReload == true)
+            if (m_WhenLoadFailIsReload)
             {
                 SingletonComponent<ADMgr>.Instance.TriggerADLoadFail(SDKType, "ADFullScreenLoadFail");
             }

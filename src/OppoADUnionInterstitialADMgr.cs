@@ -191,7 +191,7 @@ internal class OppoADUnionInterstitialADMgr : CADManager<OppoADUnionInterstitial
         {
             // Failures are forwarded only with reload-on-fail on, and with a fixed message instead
             // of code_message.
-            if (m_WhenLoadFailIsReload == true)
+            if (m_WhenLoadFailIsReload)
             {
                 SingletonComponent<ADMgr>.Instance.TriggerADLoadFail(SDKType, "ADInterstitialLoadFail");
             }

@@ -235,7 +235,7 @@ internal class OppoADUnionRewardADMgr : CADManager<OppoADUnionRewardADMgr>
         {
             // Failures reach the ad manager only with reload-on-fail on, and with a fixed message
             // instead of code_message.
-            if (m_WhenLoadFailIsReload == true)
+            if (m_WhenLoadFailIsReload)
             {
                 SingletonComponent<ADMgr>.Instance.TriggerADLoadFail(SDKType, "ADVideoLoadFail");
             }
