@@ -6,9 +6,9 @@ namespace ETModel
     [ObjectSystem]
     public class GamerAwakeSystem : AwakeSystem<Gamer, GamerInfo>
     {
-        public override void Awake(Gamer self, GamerInfo a)
+        public override void Awake(Gamer self, GamerInfo gamerInfo)
         {
-            self.Awake(a);
+            self.Awake(gamerInfo);
         }
     }
 }

@@ -7,25 +7,25 @@ namespace ETModel
         //玩家进入游戏
         public static void EnterGame(this GamerComponent self, Actor_GamerEnterRoom_Ntt msg)
         {
-            var myGamer          = msg.MyGamer;
-		    var gamer = GamerFactory.Create(myGamer);
+            var myGamerInfo          = msg.MyGamer;
+		    var gamer = GamerFactory.Create(myGamerInfo);
               
             //更新本地玩家指定控制
 		    GamerSystem.SetLocalControl(gamer);
 
             // myGamer must be set before IsHost runs, because GetHostId starts from it.
             self.myGamer =  gamer;
-            self.Add(myGamer.UserID, gamer);
+            self.Add(myGamerInfo.UserID, gamer);
 
             //初始化其他玩家
             for (var i = 0; i < msg.Gamers.Count; i++)
             {
-                var gamer0 = msg.Gamers[i];
-                Gamer gamerEntity =self.Get(gamer0.UserID);
+                var gamerInfo = msg.Gamers[i];
+                Gamer gamerEntity =self.Get(gamerInfo.UserID);
                 // Gamers already in the room are kept as they are.
                 if (gamerEntity==null)
                 {
-                    gamerEntity = GamerFactory.Create(gamer0);
+                    gamerEntity = GamerFactory.Create(gamerInfo);
                     self.Add(gamerEntity.UserID, gamerEntity);
                 }
             }

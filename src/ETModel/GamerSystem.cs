@@ -63,7 +63,7 @@ namespace ETModel
             {
                 var curPos = self.gamerTrans.position;
                 var curState = (int)self.actor.actorAniData.CurAniState;
-                int ry = self.actor.faceRight == true ? 1 : 0;
+                int ry = self.actor.faceRight ? 1 : 0;
                 bool need=true;
                 // When position, animation state and facing all equal the last sent data, nothing
                 // is sent.
@@ -74,14 +74,14 @@ namespace ETModel
                 }
                 if (need)
                 {
-                    GamerData gam = new GamerData();
-                    gam.UserID = self.UserID;
-                    gam.X = curPos.x;
-                    gam.Y = curPos.y;
-                    gam.State = curState;
-                    gam.RY = ry;
+                    GamerData gamerData = new GamerData();
+                    gamerData.UserID = self.UserID;
+                    gamerData.X = curPos.x;
+                    gamerData.Y = curPos.y;
+                    gamerData.State = curState;
+                    gamerData.RY = ry;
                     // The last sent data is kept on the reused message for the next comparison.
-                    self.syncPRMsg.Data = gam;
+                    self.syncPRMsg.Data = gamerData;
                     Game.Scene.GetComponent<SessionComponent>().Session.Send(self.syncPRMsg);
                 }
             }

@@ -5,21 +5,21 @@ namespace ETModel
     [ObjectSystem]
     public class GamerUpdateSystem : UpdateSystem<Gamer>
     {
-        private float umloadPosTimer;
+        private float uploadTimer;
         public override void Update(Gamer self)
         {
             // A locally controlled gamer uploads its state after more than UploadInterval seconds.
             // Remote gamers are interpolated toward targetPos.
             if (self.hasLocalControl)
             {
-                if (umloadPosTimer > self.UploadInterval)
+                if (uploadTimer > self.UploadInterval)
                 {
-                    umloadPosTimer = 0;
+                    uploadTimer = 0;
                     GamerSystem.UpLoadPR(self);
                 }
                 else
                 {
-                    umloadPosTimer += Time.deltaTime;
+                    uploadTimer += Time.deltaTime;
                 }
             }
             else
