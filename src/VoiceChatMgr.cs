@@ -267,23 +267,23 @@ public class VoiceChatMgr : MonoBehaviour
         {
             return;
         }
-        GameObject trans = new GameObject(HandlerName);
+        GameObject mgrObject = new GameObject(HandlerName);
 
-        VoiceChatMgr gmer = trans.AddComponent<VoiceChatMgr>();
+        VoiceChatMgr mgr = mgrObject.AddComponent<VoiceChatMgr>();
         IDictionary innerDict = dict[HandlerName] as IDictionary;
         foreach (var key in innerDict.Keys)
         {
             // Each key must name a public method that takes one string argument.
             var methodInfo = handlerType.GetMethod(key.ToString());
-            methodInfo.Invoke(gmer, new object[] { innerDict[key].ToString() });
+            methodInfo.Invoke(mgr, new object[] { innerDict[key].ToString() });
         }
 
         // ins is set before Init, so the instance is registered even when Init fails.
-        ins = gmer;
+        ins = mgr;
 
-        GameObject.DontDestroyOnLoad(trans);
+        GameObject.DontDestroyOnLoad(mgrObject);
 
-        gmer.Init();
+        mgr.Init();
     }
 
     #region 新配置方法
@@ -296,18 +296,18 @@ public class VoiceChatMgr : MonoBehaviour
     {
         Debug.Log("VoiceChatMgr InitSDK  config Url==" + config.SetUrl);
         
-        GameObject trans = new GameObject("VoiceChatMgr");
-        VoiceChatMgr gmer = trans.AddComponent<VoiceChatMgr>();
+        GameObject mgrObject = new GameObject("VoiceChatMgr");
+        VoiceChatMgr mgr = mgrObject.AddComponent<VoiceChatMgr>();
 
-        ins = gmer;
+        ins = mgr;
 
-        GameObject.DontDestroyOnLoad(trans);
+        GameObject.DontDestroyOnLoad(mgrObject);
 
         // Setters run before Init because Init hands APPID and mUrl to the native side once.
-        gmer.SetAPPID(config.SetAPPID);
-        gmer.SetUrl(config.SetUrl);
+        mgr.SetAPPID(config.SetAPPID);
+        mgr.SetUrl(config.SetUrl);
 
-        gmer.Init();
+        mgr.Init();
     }
 
 
