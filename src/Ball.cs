@@ -111,7 +111,7 @@ public class Ball : MonoBehaviour
             if (isDead == false)
             {
                 // Message type 17 with a last parameter of 0 while alive. A ground death sends 1.
-                BrocastBallVelocity(17, transform.position.x, transform.position.y, 0);
+                BrocastBallVelocity((int)BrocastType.Ball, transform.position.x, transform.position.y, 0);
             }
 
         }
@@ -159,13 +159,13 @@ public class Ball : MonoBehaviour
             {
                 Dead();
                 isDead = true;
-                BrocastBallVelocity(17, transform.position.x, transform.position.y, 1);
+                BrocastBallVelocity((int)BrocastType.Ball, transform.position.x, transform.position.y, 1);
                 ballDeadNumber = ballDeadNumber + 1;
                 if (ballDeadNumber == BallManager.instance.ballCount) //说明触手直接掉下去了
                 {
                     DOTween.Sequence().AppendInterval(0.75f).OnComplete(delegate ()
                     {
-                        GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, 7);
+                        GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, (int)Result.Ball);
                     }).SetAutoKill();
 
                 }

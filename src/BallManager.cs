@@ -119,7 +119,7 @@ public class BallManager : MonoBehaviour
         // level fails with code 8; otherwise nothing happens.
         if (gamerCom.IsHost() && gamerCom.idGamers.Count != playerCount)
         {
-            GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, 8);
+            GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, (int)Result.OtherQuit);
             return;
         }
     }

@@ -61,7 +61,7 @@ public class Bricks : MonoBehaviour
     {
         if (list.Count == 0)
         {
-            BrocastGameOver(18);
+            BrocastGameOver((int)BrocastType.BricksCleared);
             BallManager.instance.GameOver();
         }
     }

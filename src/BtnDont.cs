@@ -57,7 +57,7 @@ public class BtnDont : MonoBehaviour
         {
             ETModel.C2C_Actor_Brocast message = new ETModel.C2C_Actor_Brocast()
             {
-                Type = 11,
+                Type = (int)ETModel.BrocastType.DontTouchButton,
                 IParams = { 1, BaseDont.s_Instance.GetBtnDontListIndex(this) }
             };
             ETModel.SessionComponent.Instance.Session.Send(message);
@@ -69,7 +69,7 @@ public class BtnDont : MonoBehaviour
             {
                 DOTween.Sequence().AppendInterval(deadTime).SetAutoKill().OnComplete(() =>
                 {
-                    ETModel.GameControllerComponentSystem.LevelFailed(ETModel.GameControllerComponent.Instance, 4);
+                    ETModel.GameControllerComponentSystem.LevelFailed(ETModel.GameControllerComponent.Instance, (int)ETModel.Result.TouchButton);
                 });
             }
         }

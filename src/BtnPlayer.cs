@@ -27,7 +27,7 @@ public class BtnPlayer : MonoBehaviour
             {
                 ETModel.C2C_Actor_Brocast message = new ETModel.C2C_Actor_Brocast
                 {
-                    Type = 10,
+                    Type = (int)ETModel.BrocastType.PlayerButton,
                     IParams = { 1, BasePlayer.s_Instance.GetBtnPlayerListIndex(this) }
                 };
                 ETModel.SessionComponent.Instance.Session.Send(message);
@@ -43,7 +43,7 @@ public class BtnPlayer : MonoBehaviour
             {
                 ETModel.C2C_Actor_Brocast message = new ETModel.C2C_Actor_Brocast
                 {
-                    Type = 10,
+                    Type = (int)ETModel.BrocastType.PlayerButton,
                     IParams = { 0, BasePlayer.s_Instance.GetBtnPlayerListIndex(this) },
                     FParams = { PlayerController.Instance.transform.localScale.x }
                 };

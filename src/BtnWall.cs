@@ -45,7 +45,7 @@ public class BtnWall : MonoBehaviour
                 {
                     ETModel.C2C_Actor_Brocast message = new ETModel.C2C_Actor_Brocast
                     {
-                        Type = 7,
+                        Type = (int)ETModel.BrocastType.WallButton,
                         IParams = { 1, BaseWall.s_Instance.GetBtnWallListIndex(this) },
                     };
                     ETModel.SessionComponent.Instance.Session.Send(message);
@@ -55,7 +55,7 @@ public class BtnWall : MonoBehaviour
             {
                 ETModel.C2C_Actor_Brocast message = new ETModel.C2C_Actor_Brocast
                 {
-                    Type = 7,
+                    Type = (int)ETModel.BrocastType.WallButton,
                     IParams = { 1, BaseWall.s_Instance.GetBtnWallListIndex(this) },
                 };
                 ETModel.SessionComponent.Instance.Session.Send(message);
@@ -90,7 +90,7 @@ public class BtnWall : MonoBehaviour
                 {
                     ETModel.C2C_Actor_Brocast message = new ETModel.C2C_Actor_Brocast
                     {
-                        Type = 7,
+                        Type = (int)ETModel.BrocastType.WallButton,
                         IParams = { 0, BaseWall.s_Instance.GetBtnWallListIndex(this) }
                     };
                     ETModel.SessionComponent.Instance.Session.Send(message);
@@ -100,7 +100,7 @@ public class BtnWall : MonoBehaviour
             {
                 ETModel.C2C_Actor_Brocast message = new ETModel.C2C_Actor_Brocast
                 {
-                    Type = 7,
+                    Type = (int)ETModel.BrocastType.WallButton,
                     IParams = { 0, BaseWall.s_Instance.GetBtnWallListIndex(this) }
                 };
                 ETModel.SessionComponent.Instance.Session.Send(message);

@@ -56,7 +56,7 @@ public class Key : MonoBehaviour
                 if (actor.hasController)
                 {
                     C2C_Actor_Brocast message = new C2C_Actor_Brocast();
-                    message.Type = 2;
+                    message.Type = (int)BrocastType.Key;
                     SessionComponent.Instance.Session.Send(message);
                 }
             }

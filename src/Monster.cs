@@ -27,7 +27,7 @@ public class Monster : Singleton<Monster>
 
         if (m_gamer.IsHost())
         {
-            BrocastMonsterPos(25, transform.position.x, transform.position.y);
+            BrocastMonsterPos((int)BrocastType.Monster, transform.position.x, transform.position.y);
         }
     }
 
@@ -52,7 +52,7 @@ public class Monster : Singleton<Monster>
             // overwrites non-hosts with the host's position.
             if (m_gamer.IsHost())
             {
-                BrocastMonsterPos(25, transform.position.x, transform.position.y);
+                BrocastMonsterPos((int)BrocastType.Monster, transform.position.x, transform.position.y);
             }
         }
     }

@@ -83,7 +83,7 @@ public class MoveWall : MonoBehaviour
                 break;
         }
         // Sent every physics step, even when no move case applies.
-        BrocastMoveWallPos(23, transform.position.x, transform.position.y);
+        BrocastMoveWallPos((int)BrocastType.MoveWall, transform.position.x, transform.position.y);
     }
 
 

@@ -277,7 +277,7 @@ public class TetrisController : Singleton<TetrisController> {
         for (int y = k_Rows; y < k_maxRows; y++) {
             for (int x = 0; x < k_maxColumns; x++) {
                 if (map[x, y] != null) {
-                    GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, 6);
+                    GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, (int)Result.Tetris);
                     return true;
                 }
             }

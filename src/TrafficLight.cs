@@ -105,7 +105,7 @@ public class TrafficLight : Singleton<TrafficLight> {
         // Setting None and stopping the coroutines ends the cycle, so the failure (code 9) fires
         // only once.
         if (m_acotr.StickX != 0 || m_acotr.actorAniData.CurAniState == ActorAniamtionState.Jump) {
-            GameControllerComponentSystem.LevelFailed (GameControllerComponent.Instance, 9);
+            GameControllerComponentSystem.LevelFailed (GameControllerComponent.Instance, (int)Result.RedLight);
             m_lightType = LightType.None;
             StopAllCoroutines ();
         }
