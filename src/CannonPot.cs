@@ -55,7 +55,7 @@ public class CannonPot : Singleton<CannonPot>
 
     private void FixedUpdate()
     {
-        if(isKeyInstantiate == true)
+        if(isKeyInstantiate)
         {
             return;
         }
@@ -80,7 +80,7 @@ public class CannonPot : Singleton<CannonPot>
         m_tempCanno = Instantiate(m_canno,m_cannoPos,Quaternion.identity);
         m_tempCanno.transform.parent = transform;
 
-        if (m_gamer.IsHost() == true)
+        if (m_gamer.IsHost())
         {
             // Only the host applies force; clients move the shot from broadcast positions.
             m_tempCanno.GetComponent<Rigidbody2D>().AddForce(new Vector2(-m_potSpeed, 0));

@@ -62,7 +62,7 @@ public class Door : MonoBehaviour
         // door is closed.
         if (collision.TryGetComponent<Actor>(out var actor))
         {
-            if(actor.hasController==true)
+            if(actor.hasController)
                 PlayerController.Instance.canEnterDoor = true;
         }
     }
@@ -70,7 +70,7 @@ public class Door : MonoBehaviour
     {
         if (collision.TryGetComponent<Actor>(out var actor))
         {
-            if (actor.hasController == true)
+            if (actor.hasController)
                 PlayerController.Instance.canEnterDoor = false;
         }
     }

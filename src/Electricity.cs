@@ -35,7 +35,7 @@ public class Electricity : MonoBehaviour
         if (!open) return;
 
         PlayerController player = PlayerController.Instance;
-        if (player.IsInvincible == true)
+        if (player.IsInvincible)
         {
             return;
         }
@@ -44,7 +44,7 @@ public class Electricity : MonoBehaviour
         {
             if (collision.TryGetComponent<Actor>(out var actor))
             {
-                if (actor.hasController == true)
+                if (actor.hasController)
                 {
                     PlayerController.Instance.SetDead();
                 }

@@ -38,7 +38,7 @@ public class TetrisShape : MonoBehaviour {
     /// step). It stops once the piece has landed, or when targetNumber reaches zero or below.
     /// </summary>
     void FixedUpdate () {
-        if (isPause == true || Singleton<TetrisController>.Instance.targetNumber <= 0)
+        if (isPause || Singleton<TetrisController>.Instance.targetNumber <= 0)
             return;
 
         if (m_dropTime <= 0) {
