@@ -51,9 +51,9 @@ public class Ball : MonoBehaviour
 
     private Bricks bricks;
 
-    private float timer1 = 0;
+    private float stuckTimer = 0;
 
-    private float timer2 = 0;
+    private float slowTimer = 0;
 
     private float times;
 
@@ -99,11 +99,11 @@ public class Ball : MonoBehaviour
                 // with a zero normal returns lastDir unchanged.
                 if (rigid.velocity.sqrMagnitude < 16)
                 {
-                    timer2 += Time.fixedDeltaTime;
-                    if (timer2 > 0.2f)
+                    slowTimer += Time.fixedDeltaTime;
+                    if (slowTimer > 0.2f)
                     {
                         SetBallVelocity(transform.position, Vector2.zero);
-                        timer2 = 0;
+                        slowTimer = 0;
                     }
                 }
             }
@@ -188,14 +188,14 @@ public class Ball : MonoBehaviour
         }
         if (collision.transform.gameObject.layer == 8 || collision.transform.gameObject.layer == 12)//碰到平台2,3
         {
-            timer1 += Time.deltaTime;
+            stuckTimer += Time.deltaTime;
             
-            if (timer1 > 0.2f)
+            if (stuckTimer > 0.2f)
             {
                 // After 0.2 s stuck against a platform, the stored velocity is reversed.
                 lastDir = -lastDir;
                 rigid.velocity = lastDir;
-                timer1 = 0;
+                stuckTimer = 0;
             }
         }
     }
@@ -203,10 +203,10 @@ public class Ball : MonoBehaviour
     private void OnCollisionExit2D(Collision2D collision)
     {
         lastCollisionObjectId = collisionObjectId;
-        timer1 = 0;
+        stuckTimer = 0;
     }
 
-    private void SetBallVelocity(Vector2 collision1, Vector2 collision2)
+    private void SetBallVelocity(Vector2 fromPos, Vector2 normal)
     {
         if (this.gamer.IsHost())
         {
@@ -215,12 +215,12 @@ public class Ball : MonoBehaviour
             {
                 // The first launch heads from the given point toward the world origin at Speed *
                 // 1.1. For example, from (3, 4) with Speed 5, the velocity is (-3.3, -4.4).
-                lastDir = (Vector2.zero - collision1).normalized * Speed * 1.1f; //氢气球飞行速度
+                lastDir = (Vector2.zero - fromPos).normalized * Speed * 1.1f; //氢气球飞行速度
                 rigid.velocity = lastDir;
             }
             else
             {
-                Vector2 afterDir = Vector2.Reflect(lastDir, collision2);
+                Vector2 afterDir = Vector2.Reflect(lastDir, normal);
                 // A bounce changes only the direction and keeps the speed.
                 lastDir = afterDir.normalized * lastDir.magnitude;
                 rigid.velocity = lastDir;
@@ -242,12 +242,12 @@ public class Ball : MonoBehaviour
     }
 
     //广播消息
-    private void BrocastBallVelocity(int msgType,float _X,float _Y,int _type)
+    private void BrocastBallVelocity(int msgType,float _X,float _Y,int deadFlag)
     {
         //广播消息
         SyncObjectData syncData = new SyncObjectData() { Id = (int)id, X = _X, Y = _Y };
         // IParams[0] carries the alive (0) or dead (1) flag.
-        RepeatedField<int> intparams = new RepeatedField<int>() { _type };
+        RepeatedField<int> intparams = new RepeatedField<int>() { deadFlag };
         C2C_Actor_Brocast message = new C2C_Actor_Brocast() { Type = msgType, Data = syncData, IParams = intparams };
         SessionComponent.Instance.Session.Send(message);
     }

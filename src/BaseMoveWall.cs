@@ -20,8 +20,8 @@ public class BaseMoveWall : Singleton<BaseMoveWall>
         m_moveWall = new List<Transform>();
         for (int i = 0; i < transform.childCount; ++i)
         {
-            var gameObject = transform.GetChild(i);
-            m_moveWall.Add(gameObject);
+            var child = transform.GetChild(i);
+            m_moveWall.Add(child);
         }
     }
 

@@ -14,10 +14,10 @@ public class CollectionGold : MonoBehaviour
 
     private Dictionary<int, SpriteRenderer> goldSpriteDic;
 
-    private int createKey;
+    private int goldCount;
 
     //记录以销毁的金币个数
-    private int record;
+    private int collectedCount;
 
     [SerializeField]
     private GameObject keyObject;
@@ -33,7 +33,7 @@ public class CollectionGold : MonoBehaviour
         int i = 0;
         SpriteRenderer[] goldsprite = GetComponentsInChildren<SpriteRenderer>(true);
         // The target counts every child sprite, inactive ones included.
-        createKey = goldsprite.Length;
+        goldCount = goldsprite.Length;
         goldSpriteDic = new Dictionary<int, SpriteRenderer>();
         foreach (SpriteRenderer item in goldsprite)
         {
@@ -65,8 +65,8 @@ public class CollectionGold : MonoBehaviour
                 goldSpriteDic.Remove(_id);
             }
             AudioManager.s_Instance.GoldAudio();
-            record++;
-            if (record == createKey)
+            collectedCount++;
+            if (collectedCount == goldCount)
             {
                 Instantiate(keyObject, keyPos, Quaternion.identity);
             }

@@ -88,33 +88,33 @@ public class Monster : Singleton<Monster>
     {
         // Keeps the list index of the actor with the smallest squared distance; on a tie the
         // earlier actor wins. Returns 0 when the list is empty.
-        int targetId=0;
+        int targetIndex=0;
         float min = 0;
-        bool isMax = false;
+        bool hasMin = false;
         foreach (var actor in m_actor)
         {
-            if (isMax)
+            if (hasMin)
             {
                 if (Vector3.SqrMagnitude(transform.position - actor.transform.position) < min)
                 {
                     min = Vector3.SqrMagnitude(transform.position - actor.transform.position);
-                    targetId = m_actor.IndexOf(actor);
+                    targetIndex = m_actor.IndexOf(actor);
                 }
             }
             else
             {
                 min = Vector3.SqrMagnitude(transform.position - actor.transform.position);
-                targetId = m_actor.IndexOf(actor);
-                isMax = true;
+                targetIndex = m_actor.IndexOf(actor);
+                hasMin = true;
             }
         }
-        return targetId;
+        return targetIndex;
     }
     private void MoveToTarget()
     {
-        int id = GetTarget();
-        targetPos = m_actor[id].transform.position;
-        targetPos = m_actor[id].transform.localScale.x > 0 ?
+        int targetIndex = GetTarget();
+        targetPos = m_actor[targetIndex].transform.position;
+        targetPos = m_actor[targetIndex].transform.localScale.x > 0 ?
             new Vector3(targetPos.x - lerpDistance, targetPos.y + lerpDistance, targetPos.z) :
             new Vector3(targetPos.x + lerpDistance, targetPos.y + lerpDistance, targetPos.z);
         selfPos = selfTrans.position;

@@ -8,7 +8,7 @@ public class RespawnLine : MonoBehaviour
     [SerializeField]
     protected float pointY;
 
-    Vector3 vector = Vector3.zero;
+    Vector3 respawnPos = Vector3.zero;
     /// <summary>
     /// A player touching this line moves to the camera position plus the set offset, keeping its z.
     /// Connect maps skip this. Example: camera (10, 2) with offset (0, 3) gives (10, 5).
@@ -24,10 +24,10 @@ public class RespawnLine : MonoBehaviour
                 var cameraY = GameObject.FindGameObjectWithTag("MainCamera").transform.position.y;
                 if (PlayerController.Instance.curMapconfig.MapType != MapType.Connect)
                 {
-                    vector.x = cameraX + pointX;
-                    vector.y = cameraY + pointY;
-                    vector.z = collision.transform.position.z;
-                    collision.transform.position = vector;
+                    respawnPos.x = cameraX + pointX;
+                    respawnPos.y = cameraY + pointY;
+                    respawnPos.z = collision.transform.position.z;
+                    collision.transform.position = respawnPos;
                 }
             }
         }

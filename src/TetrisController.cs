@@ -138,15 +138,15 @@ public class TetrisController : Singleton<TetrisController> {
     public bool IsValidMap(Transform t) {
         foreach (Transform childs in t) {
             if (childs.CompareTag("Tetris")) {
-                Vector2 roundTetrisTag = Utils.Round(childs.position);
+                Vector2 cell = Utils.Round(childs.position);
 
-                var insideMap = IsInsideMap(roundTetrisTag);
+                var insideMap = IsInsideMap(cell);
 
                 if (insideMap.Equals(false)) {
                     return false;
                 }
 
-                if (map[(int)roundTetrisTag.x, (int)roundTetrisTag.y] != null) {
+                if (map[(int)cell.x, (int)cell.y] != null) {
                     return false;
                 }
             }
@@ -158,9 +158,9 @@ public class TetrisController : Singleton<TetrisController> {
     public void PlaceShape(Transform t) {
         foreach (Transform childs in t) {
             if (childs.CompareTag("Tetris")) {
-                Vector2 roundTetrisTag = Utils.Round(childs.position);
+                Vector2 cell = Utils.Round(childs.position);
 
-                map[(int)roundTetrisTag.x, (int)roundTetrisTag.y] = childs;
+                map[(int)cell.x, (int)cell.y] = childs;
             }
         }
 
@@ -182,9 +182,9 @@ public class TetrisController : Singleton<TetrisController> {
 
         foreach (Transform childs in t) {
             if (childs.CompareTag("Tetris")) {
-                Vector2 roundTetrisTag = Utils.Round(childs.position);
+                Vector2 cell = Utils.Round(childs.position);
 
-                temp[(int)roundTetrisTag.x, (int)roundTetrisTag.y] = childs;
+                temp[(int)cell.x, (int)cell.y] = childs;
             }
         }
     }
@@ -195,16 +195,16 @@ public class TetrisController : Singleton<TetrisController> {
     public bool IsValidShape(Transform t) {
         foreach (Transform childs in t) {
             if (childs.CompareTag("Tetris")) {
-                Vector2 roundTetrisTag = Utils.Round(childs.position);
+                Vector2 cell = Utils.Round(childs.position);
 
-                var insideMap = IsInsideMap(roundTetrisTag);
+                var insideMap = IsInsideMap(cell);
 
                 if (insideMap.Equals(false)) {
                     return false;
                 }
 
-                if (temp[(int)roundTetrisTag.x, (int)roundTetrisTag.y] != null &&
-                    !(temp[(int)roundTetrisTag.x, (int)roundTetrisTag.y].parent).Equals(t)) {
+                if (temp[(int)cell.x, (int)cell.y] != null &&
+                    !(temp[(int)cell.x, (int)cell.y].parent).Equals(t)) {
                     return false;
                 }
             }
