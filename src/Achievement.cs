@@ -9,7 +9,7 @@ using ETModel;
 public class Achievement : MonoBehaviour {
 
     [SerializeField] GameObject prefabe;
-    int num = 0;
+    int entryNumber = 0;
     void Start () {
         Generate ();
 
@@ -20,10 +20,10 @@ public class Achievement : MonoBehaviour {
     }
     void Generate () {
         // Numbers follow the dictionary's iteration order, starting at 1.
-        foreach (MapConfig _con in MapConfigMgr.dict.Values) {
+        foreach (MapConfig map in MapConfigMgr.dict.Values) {
             GameObject level = Instantiate (prefabe, prefabe.transform.parent) as GameObject;
-            level.GetComponentInChildren<Text> ().text = (++num).ToString ();
-            if (IsComplete (_con.MapName)) {
+            level.GetComponentInChildren<Text> ().text = (++entryNumber).ToString ();
+            if (IsComplete (map.MapName)) {
                 // Indices 1 and 2 count inactive Images in hierarchy order. The clone's own Image,
                 // if any, comes first.
                 level.GetComponentsInChildren<Image> (true)[1].gameObject.SetActive (true);

@@ -27,20 +27,20 @@ public class BaseActivity : BaseUI {
     public class UIItme {
         private string name;
         private GameObject uiItem;
-        private bool data;
+        private bool show;
         private System.Action activityShowAD;
         UQueue uQueue = new UQueue ();
-        public UIItme (string name,UQueue _uQueue, bool data = true, System.Action activityShowAD=null) {
+        public UIItme (string name,UQueue queue, bool show = true, System.Action activityShowAD=null) {
             this.name = name;
-            this.data = data;
+            this.show = show;
             this.activityShowAD = activityShowAD;
-            _uQueue.Enqueue (this);
-            uQueue = _uQueue;
+            queue.Enqueue (this);
+            uQueue = queue;
         }
         private Button button;
         public void Load () {
-            // With data false, the popup is skipped and the next one shows.
-            if (!data) {
+            // With show false, the popup is skipped and the next one shows.
+            if (!show) {
                 uQueue.Show ();
             } else {
                 UIManager.Instance.ShowUI (name);
@@ -50,21 +50,21 @@ public class BaseActivity : BaseUI {
                     // Cleared after the first call, so the ad runs only once per entry.
                     activityShowAD = null;
                 }
-                GameObject obj = UIManager.allUiDict[name].gameObject;               
+                GameObject panel = UIManager.allUiDict[name].gameObject;               
                 Button btn;
                 // The close button is cached per UI object across activities, so the tag search
                 // runs only on first display.
-                if (showedObjets.TryGetValue (obj, out btn)) {
+                if (showedObjets.TryGetValue (panel, out btn)) {
                     btn.onClick.AddListener (DestroyMe);
                     button = btn;
                 } else {
-                    Button[] buttons=obj.GetComponentsInChildren<Button>(true);
+                    Button[] buttons=panel.GetComponentsInChildren<Button>(true);
                     foreach (Button _b in buttons) {
                         // The first button tagged "CloseButton" advances the queue when clicked.
                         if (_b.CompareTag ("CloseButton")) {
                             button = _b;
                             _b.onClick.AddListener(DestroyMe);
-                            showedObjets.Add (obj, _b);
+                            showedObjets.Add (panel, _b);
                             break;
                         }
                     }                    
@@ -88,10 +88,10 @@ public class BaseActivity : BaseUI {
     /// <summary>
     /// 添加结束回调
     /// </summary>
-    protected void AddFinishCallback (UQueue _uIItmes,FinishCallback onFinish) {      
+    protected void AddFinishCallback (UQueue queue,FinishCallback onFinish) {      
         // This replaces any earlier callback. OnFinish is static, so only the most recent
         // activity's callback runs.
         OnFinish = onFinish;
-        _uIItmes.Show ();
+        queue.Show ();
     }
 }

@@ -62,7 +62,7 @@ public class CameraController : MonoBehaviour
 
     private void Start()
     {
-        var obj = Instantiate(GlobalData.Instance.controlPagePrefabe);
+        var controlPage = Instantiate(GlobalData.Instance.controlPagePrefabe);
         var prop = Instantiate(GlobalData.Instance.propManager);
         MessagingSystem.Instance.AttachListener(typeof(SwitchLevelPageCloseMessage), HandleCameraAutoMove);
         MessagingSystem.Instance.AttachListener(typeof(VoiceStateChangeMessage), HandleSoundVolumeChangeMessage);
@@ -134,10 +134,10 @@ public class CameraController : MonoBehaviour
         // Each collider is 10 units wide and centred half its width beyond the left or right
         // viewport edge, so it sits just outside the view. The offsets are local and move with the
         // camera.
-        var x = cam.ViewportToWorldPoint(new Vector2(0, 0)).x - leftCollider.size.x / 2;
-        var y = cam.ViewportToWorldPoint(new Vector2(1, 0)).x + rightCollider.size.x / 2;
-        leftCollider.offset = new Vector2(x, 0);
-        rightCollider.offset = new Vector2(y, 0);
+        var leftX = cam.ViewportToWorldPoint(new Vector2(0, 0)).x - leftCollider.size.x / 2;
+        var rightX = cam.ViewportToWorldPoint(new Vector2(1, 0)).x + rightCollider.size.x / 2;
+        leftCollider.offset = new Vector2(leftX, 0);
+        rightCollider.offset = new Vector2(rightX, 0);
     }
 
 

@@ -28,13 +28,13 @@ public class FitCameraRect : MonoBehaviour
     private void CreateNewCamera()
     {
         GameObject go = new GameObject("Camera");
-        Camera cam = go.AddComponent<Camera>(); 
+        Camera backgroundCam = go.AddComponent<Camera>(); 
         // Sits behind the main camera, renders nothing and clears the whole screen to black, so
         // the bars around the fitted rect are black.
-        cam.depth = -1;
-        cam.clearFlags = CameraClearFlags.SolidColor;
-        cam.backgroundColor = Color.black;
-        cam.cullingMask = 0;
+        backgroundCam.depth = -1;
+        backgroundCam.clearFlags = CameraClearFlags.SolidColor;
+        backgroundCam.backgroundColor = Color.black;
+        backgroundCam.cullingMask = 0;
     }
 
     //针对摄像机视图,进行调节摄像机rect

@@ -16,11 +16,11 @@ public class TipContent: MonoBehaviour,MsgRegister {
         public string tip;
         public Color color;
         public FontStyle tipStyle;
-        public void setValues(string t, Color a,FontStyle type)
+        public void setValues(string text, Color textColor,FontStyle style)
         {
-           tip = t;
-           color = a;
-            tipStyle = type;
+           tip = text;
+           color = textColor;
+            tipStyle = style;
         }
     }
     /// <summary>
@@ -33,10 +33,10 @@ public class TipContent: MonoBehaviour,MsgRegister {
     }
 
     void ShowTipNew(object tip) {
-        TipData _t = (TipData)tip;
-        txt.text = _t.tip;
-        txt.color = _t.color;
-        txt.fontStyle = _t.tipStyle;
+        TipData data = (TipData)tip;
+        txt.text = data.tip;
+        txt.color = data.color;
+        txt.fontStyle = data.tipStyle;
         rect.gameObject.SetActive (true);
         // DOKill(false) stops a running rise without completing it. That keeps its OnComplete from
         // hiding the new tip.
