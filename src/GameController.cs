@@ -92,7 +92,7 @@ public class GameController : MonoBehaviour
                 item.ConnectPlayer(target);
             }
         }
-        GetLastActor(PlayerController.Instance.actor);
+        SetLastActor(PlayerController.Instance.actor);
     }
 
     public void DisConnectAllActors()
@@ -119,7 +119,7 @@ public class GameController : MonoBehaviour
         return null;
     }
 
-    private void GetLastActor(Actor actor)
+    private void SetLastActor(Actor actor)
     {
         int id = actor.id;
         // Walks down to the nearest lower id still present. Id 0 finds none and leaves lastActor
@@ -153,7 +153,7 @@ public class GameController : MonoBehaviour
             PlayerController.Instance.SwitchLevel(map, true);
             // A restart asked for through LevelRestart is consumed here and not counted as a
             // failure.
-            if (levelReset == true)
+            if (levelReset)
             {
                 levelReset = false;
             }
@@ -192,7 +192,7 @@ public class GameController : MonoBehaviour
     public void LevelRestart()
     {
         levelReset = true;
-        GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, 3);
+        GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, (int)Result.Restart);
     }
 
     private AsyncOperation LoadScene(string mapName)

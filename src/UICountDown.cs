@@ -58,6 +58,6 @@ public class UICountDown : BaseUI
         }
         // A 1.5 s pause at zero, then the level fails with code 2.
         yield return new WaitForSeconds(1.5f);
-        GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, 2);
+        GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, (int)Result.CountDown);
 	}
 }

@@ -70,7 +70,7 @@ public class UISelectRestart : BaseUI
         _actor.voteRestartId = _count + 1;
         var send = new C2C_Actor_Brocast
         {
-            Type = 9,
+            Type = (int)BrocastType.RestartVote,
         };
         SessionComponent.Instance.Session.Send(send);
     }
