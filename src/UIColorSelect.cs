@@ -104,11 +104,11 @@ public class UIColorSelect : BaseUI
     /// </summary>
     public void ChangeColor(int preId, int newId, bool isSelf = true)
     {
-        string str = isSelf ? "self" : "other";
-        colorParent.transform.Find("item" + preId).Find("selected_"+ str).gameObject.SetActive(false);
+        string owner = isSelf ? "self" : "other";
+        colorParent.transform.Find("item" + preId).Find("selected_"+ owner).gameObject.SetActive(false);
         colorStates[preId] = (int)ColorState.normal;
 
-        colorParent.transform.Find("item" + newId).Find("selected_" + str).gameObject.SetActive(true);
+        colorParent.transform.Find("item" + newId).Find("selected_" + owner).gameObject.SetActive(true);
 
         colorStates[newId] = isSelf ? (int)ColorState.self_select : (int)ColorState.other_select ;
     }

@@ -75,9 +75,9 @@ public class UIEnd : BaseActivity
         }
         GameController.Instance.gameProgress = 0;
         // The shop is created as a sibling and registered as "Shop" so UIManager can find it.
-        GameObject s = Instantiate(shop, transform.parent);
-        s.name = "Shop";
-        if (s.TryGetComponent<BaseUI>(out BaseUI ui))
+        GameObject shopObject = Instantiate(shop, transform.parent);
+        shopObject.name = "Shop";
+        if (shopObject.TryGetComponent<BaseUI>(out BaseUI ui))
         {
             UIManager.Instance.AddItem("Shop", ui);
         }

@@ -137,21 +137,21 @@ public class UIHomePage : BaseActivity
         // mAlock is set before the await, so taps during the server call cannot send another
         // start. isMatch turns true only after the call returns.
         mAlock = true;
-        C2G_StartMatch m2C_TestResponse = new C2G_StartMatch();
-        m2C_TestResponse.Bundle = new GamerBundle();
+        C2G_StartMatch request = new C2G_StartMatch();
+        request.Bundle = new GamerBundle();
         // Bundle.Name carries "1" when all levels are complete and "0" otherwise.
         if (MapConfigMgr.isCompleteAllLevels)
         {
-            m2C_TestResponse.Bundle.Name = "1";
+            request.Bundle.Name = "1";
         }
         else
         {
-            m2C_TestResponse.Bundle.Name = "0";
+            request.Bundle.Name = "0";
         }
 
         try
         {
-            await SessionComponent.Instance.Session.Call(m2C_TestResponse);
+            await SessionComponent.Instance.Session.Call(request);
         }
         catch (RpcException)
         {

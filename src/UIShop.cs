@@ -300,25 +300,25 @@ public class UIShop : BaseActivity
     {
         // 有无全技能
         var special = false;
-        var num = 0;
-        var nums = new List<int>();
+        var total = 0;
+        var totals = new List<int>();
         var skillDraws = GlobalData.Instance.skillDrawDatas;
         foreach (var item in ActivityConfigMgr.s_Instance.TenDrawData)
         {
-            // Running totals: nums[j] pairs with skillDraws[j] by index, so both lists must be in
+            // Running totals: totals[j] pairs with skillDraws[j] by index, so both lists must be in
             // the same order.
-            num += item.Probability;
-            nums.Add(num);
+            total += item.Probability;
+            totals.Add(total);
         }
 
 
         for (var i = 0; i < 10; i++)
         {
             // Ten picks. A roll goes to the first entry whose running total is above it.
-            var rndNum = Random.Range(0, num);
-            for (var j = 0; j < nums.Count; j++)
+            var roll = Random.Range(0, total);
+            for (var j = 0; j < totals.Count; j++)
             {
-                if (rndNum < nums[j])
+                if (roll < totals[j])
                 {
                     // A single-skill entry adds Num to that skill. A multi-skill entry adds Num to
                     // each of its skills and marks the draw as special.

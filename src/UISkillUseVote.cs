@@ -12,14 +12,14 @@ public class UISkillUseVote : BaseUI {
     [SerializeField] private Button noBtn;
     private int maxTime = 15;
     private bool voted;
-    private float time;
+    private float openTime;
     private float record;
     private bool yes;
 
     protected override void Start() {
         base.Start();
         // realtimeSinceStartup ignores timeScale, so the limit runs even while the game is paused.
-        time = Time.realtimeSinceStartup;
+        openTime = Time.realtimeSinceStartup;
         MessagingSystem.Instance.AttachListener(typeof(VoteEndMessage), HandleVoteEndMessage);
     }
 
@@ -49,21 +49,21 @@ public class UISkillUseVote : BaseUI {
         noBtn.interactable = false;
     }
 
-    private float alock = 0;
+    private float checkTimer = 0;
 
     private void Update()
     {
         // The timeout is checked only every half second, of real time as the limit is.
-        if (alock < 0.5f)
+        if (checkTimer < 0.5f)
         {
-            alock += Time.unscaledDeltaTime;
+            checkTimer += Time.unscaledDeltaTime;
             return;
         }
-        alock = 0;
+        checkTimer = 0;
         // Truncated to whole seconds, so with a limit of 15 the panel closes once 16 s have
         // passed.
-        var dt = (int)(Time.realtimeSinceStartup - time);
-        if (dt > maxTime)
+        var elapsed = (int)(Time.realtimeSinceStartup - openTime);
+        if (elapsed > maxTime)
         {
             OnBack();
         }    
