@@ -194,8 +194,8 @@ public class PlayerController : MonoBehaviour
 
         // The box is 0.05 narrower than the collider, so a wall touching the side does not count
         // as ground.
-        isGround = Physics2D.OverlapBox(groundCheck.position, new Vector2(widthoffset * 2 - 0.05f, .1f), 0f, (int)actor.jumpLayerMask) ? true : false;
-        canForward = Physics2D.OverlapBox(forwardCheck.position, new Vector2(addValue, heightoffset * 2 - addValue), 0f, (int)actor.jumpLayerMask) || isGround;
+        isGround = Physics2D.OverlapBox(groundCheck.position, new Vector2(widthoffset * 2 - 0.05f, .1f), 0f, actor.jumpLayerMask);
+        canForward = Physics2D.OverlapBox(forwardCheck.position, new Vector2(addValue, heightoffset * 2 - addValue), 0f, actor.jumpLayerMask) || isGround;
 
         //被重力枪击中
         if (actor.isBeAttacked)
@@ -557,13 +557,13 @@ public class PlayerController : MonoBehaviour
         if (lastActor)
         {
             Vector2 dir = lastActor.lineRenderer.GetPosition(0) - lastActor.lineRenderer.GetPosition(1);
-            var distace = dir.sqrMagnitude;
+            var sqrLength = dir.sqrMagnitude;
             // There is no pull while the link is within 2.5 units.
-            if (distace > springDistancSqr)
+            if (sqrLength > springDistancSqr)
             {
                 // This scalar comes from the squared length. It is multiplied by the unnormalised
                 // direction, so the applied force also grows with the length itself.
-                var force = distace * springK + springA;
+                var force = sqrLength * springK + springA;
                 rb.AddForce(force * dir);
 
                 // Velocity is damped only while the scalar pull is below the weight, which is
@@ -580,10 +580,10 @@ public class PlayerController : MonoBehaviour
             // The points are read in the opposite order to the lastActor link above, because this
             // is the actor's own line rather than the previous actor's.
             Vector2 dir = actor.lineRenderer.GetPosition(1) - actor.lineRenderer.GetPosition(0);
-            var distace = dir.sqrMagnitude;
-            if (distace > springDistancSqr)
+            var sqrLength = dir.sqrMagnitude;
+            if (sqrLength > springDistancSqr)
             {
-                var force = distace * springK + springA;
+                var force = sqrLength * springK + springA;
                 rb.AddForce(force * dir);
 
                 if (force < gravitForce)
@@ -694,7 +694,7 @@ public class PlayerController : MonoBehaviour
                 break;
             case "Monster":
                 {
-                    GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, 10);
+                    GameControllerComponentSystem.LevelFailed(GameControllerComponent.Instance, (int)Result.Monster);
                 }
                 break;
         }
@@ -799,7 +799,7 @@ public class PlayerController : MonoBehaviour
         RaycastHit2D hitr = Raycast(new Vector2(widthoffset, -heightoffset), Vector2.down, rayLength, actor.moveLayerMask);
         RaycastHit2D hitl = Raycast(new Vector2(-widthoffset, -heightoffset), Vector2.down, rayLength, actor.moveLayerMask);
         // Both bottom corners are probed. The right one wins when both hit.
-        bool boxVerticalSign = hitr || hitl ? true : false;
+        bool footHit = hitr || hitl;
         if (hitr)
         {
             // boxVlCollider keeps its value between steps, but it is only read when a ray hit this
@@ -811,7 +811,7 @@ public class PlayerController : MonoBehaviour
             boxVlCollider = hitl.collider;
         }
 
-        if (boxVerticalSign)
+        if (footHit)
         {
             if (BaseBox.s_Instance != null)
             {
@@ -870,8 +870,7 @@ public class PlayerController : MonoBehaviour
     {
         Vector2 pos = transform.position;
 
-        RaycastHit2D hit = Physics2D.Raycast(pos + offset, rayDiraction, length, layer);
-        return hit;
+        return Physics2D.Raycast(pos + offset, rayDiraction, length, layer);
     }
     #endregion
     #endregion
