@@ -10,7 +10,7 @@ public class Bullet : MonoBehaviour
     private Rigidbody2D rigid;
     private SpriteRenderer sprite;
     private Animator anim;
-    private Color initColor, _colorTemp;
+    private Color initColor, hitColor;
     private Vector3 scale;
     private int localPlayerId;
     private Gun gun;
@@ -72,11 +72,11 @@ public class Bullet : MonoBehaviour
             // must also carry an Actor, or reading its id throws.
             if (collider.gameObject.layer == 10)
             {
-                _colorTemp = collider.GetComponent<SpriteRenderer>().material.GetColor("_BodyColor");
+                hitColor = collider.GetComponent<SpriteRenderer>().material.GetColor("_BodyColor");
 
                 //角色身上的相关修改，变色、隐藏和显示
-                gun.SetColor(_colorTemp);
-                BulletManager.instance.BrocastGunColor(localPlayerId, _colorTemp);
+                gun.SetColor(hitColor);
+                BulletManager.instance.BrocastGunColor(localPlayerId, hitColor);
                 hasPlayer = true;
                 hidePlayerId = collider.transform.GetComponent<Actor>().id;
                 BulletManager.instance.BrocastPlayerHideOrShow(hidePlayerId, true);
@@ -113,19 +113,19 @@ public class Bullet : MonoBehaviour
     //生成点计算方法
     private float BornPointCalculate(Vector3 pos)
     {
-        // Offsets x by 0.25 toward the shoot point: with shootPoint.x 1 and pos.x 3, a is -2, so
-        // the result is 2.75. When a is 0, the offset is positive.
-        float a = shootPoint.x - pos.x;
-        float temp = 0;
-        if (a >= 0)
+        // Offsets x by 0.25 toward the shoot point: with shootPoint.x 1 and pos.x 3, toShootPoint is -2, so
+        // the result is 2.75. When toShootPoint is 0, the offset is positive.
+        float toShootPoint = shootPoint.x - pos.x;
+        float bornX = 0;
+        if (toShootPoint >= 0)
         {
-            temp = pos.x + 0.25f;
+            bornX = pos.x + 0.25f;
         }
         else
         {
-            temp = pos.x - 0.25f;
+            bornX = pos.x - 0.25f;
         }
-        return temp;
+        return bornX;
     }
 
     #region  动画引用方法

@@ -40,13 +40,13 @@ public class BulletManager : MonoBehaviour
             bullets.Add(i, transform.GetChild(i).gameObject);
         }
         localPlayerId = PlayerController.Instance.actor.id;
-        foreach (var rig in bullets.Values)
+        foreach (var bullet in bullets.Values)
         {
-            bulletList.Add(rig);
+            bulletList.Add(bullet);
             bulletColorList.Add(Color.white);
             // bulletId counts up from 0 in the same order as bulletList, so it equals the list
             // index.
-            rig.GetComponent<Bullet>().bulletId = index++;
+            bullet.GetComponent<Bullet>().bulletId = index++;
         }
 
         // Keyed by RoomID; the sync handlers look gamers up here with the player id carried in the
@@ -143,7 +143,7 @@ public class BulletManager : MonoBehaviour
         // SyncBulletDestoryOrCreate reads the same positions.
         RepeatedField<int> cParams = new RepeatedField<int>
         {
-            _isDead == true ? 0 : 1,
+            _isDead ? 0 : 1,
             _bulletId
         };
 
@@ -175,7 +175,7 @@ public class BulletManager : MonoBehaviour
 
         RepeatedField<int> cParams = new RepeatedField<int>
         {
-            _isHide == true ? 0 : 1,
+            _isHide ? 0 : 1,
             _playerId
         };
         ETModel.GameControllerComponentSystem.BrocastActorMessage(ETModel.GameControllerComponent.Instance, ETModel.BrocastType.PlayerHideOrShow, cParams, null, null);
@@ -191,7 +191,7 @@ public class BulletManager : MonoBehaviour
 
         RepeatedField<int> cParams = new RepeatedField<int>
         {
-            _isHide == true ? 0 : 1,
+            _isHide ? 0 : 1,
             _playerId
         };
         ETModel.SyncObjectData data = new ETModel.SyncObjectData

@@ -60,7 +60,7 @@ public class Gun : MonoBehaviour
         if (localBullet == null) return;
         // While the local bullet is active and carries a player, its position is broadcast every
         // frame along with that player's id.
-        if (localBullet.activeSelf == true && localBullet.GetComponent<Bullet>().hasPlayer)
+        if (localBullet.activeSelf && localBullet.GetComponent<Bullet>().hasPlayer)
         {
             BulletManager.instance.BrocastPlayerHideOrShow(localBullet.GetComponent<Bullet>().hidePlayerId, new Vector2(localBullet.transform.position.x, localBullet.transform.position.y));
         }
@@ -112,7 +112,7 @@ public class Gun : MonoBehaviour
                 BulletManager.instance.BrocastBulletDestoryOrCreate(localBullet.GetComponent<Bullet>().bulletId, false);
                 // The parent's x scale sets the direction, so a flipped player shoots left.
                 // Example: scale -1 with bulletVelocity 5 gives speed 5 along -right.
-                localBullet.GetComponent<Rigidbody2D>().velocity = transform.parent.localScale.x * transform.right * ((float)bulletVelocity);
+                localBullet.GetComponent<Rigidbody2D>().velocity = transform.parent.localScale.x * transform.right * bulletVelocity;
             }
         }
         #endregion
