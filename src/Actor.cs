@@ -357,7 +357,7 @@ public class Actor : MonoBehaviour {
     public void OpenParticleSystem()
     {
         // Placed at the far end of the ray, so a gun at x = 2 facing left gives x = -1.
-        Vector2 mPosition = faceRight ? 
+        Vector2 particlePos = faceRight ? 
             new Vector2(gravityGunSprite.transform.position.x + m_rayDistance, gravityGunSprite.transform.position.y):  
             new Vector2(gravityGunSprite.transform.position.x - m_rayDistance, gravityGunSprite.transform.position.y);
 
@@ -365,7 +365,7 @@ public class Actor : MonoBehaviour {
         int type = faceRight ? -1 : 1;
         particle.layer = hasController ? 11 : 10;
         particle.SetActive(true);
-        particle.transform.position = mPosition;
+        particle.transform.position = particlePos;
         particle.GetComponent<ParticleSystem>().startColor = GlobalData.Instance.colorsData[catColorId].bodyColor;
         UpdateParticleScale(type);
         

@@ -163,7 +163,7 @@ public class ActorActionInput : BaseUI
         {
 
             tipData.setValues("当前关卡不能使用该技能哦！", Color.red, FontStyle.Bold);
-            MsgFacade.SendMsg(MsgType.ShowTipNew, (object)tipData);
+            MsgFacade.SendMsg(MsgType.ShowTipNew, tipData);
             return;
 
         }
@@ -171,7 +171,7 @@ public class ActorActionInput : BaseUI
         if (PlayerController.Instance.actor.inDoor)
         {
             tipData.setValues("房间里无法使用！", Color.red, FontStyle.Bold);
-            MsgFacade.SendMsg(MsgType.ShowTipNew, (object)tipData);
+            MsgFacade.SendMsg(MsgType.ShowTipNew, tipData);
             return;
         }
 
@@ -183,7 +183,7 @@ public class ActorActionInput : BaseUI
         else
         {
             tipData.setValues("请购买技能后再来试试吧！", Color.red, FontStyle.Bold);
-            MsgFacade.SendMsg(MsgType.ShowTipNew, (object)tipData);
+            MsgFacade.SendMsg(MsgType.ShowTipNew, tipData);
         }
 
     }
@@ -214,9 +214,9 @@ public class ActorActionInput : BaseUI
         for(int i = 0;i < selectItems.Count;i++)
         {
            
-            bool ban = ((mapConfig.SkillUse / (int)Mathf.Pow(10, i)) % 10) == 1;
-            selectItems[i].interactable = ban;
-            if(!ban)
+            bool allowed = ((mapConfig.SkillUse / (int)Mathf.Pow(10, i)) % 10) == 1;
+            selectItems[i].interactable = allowed;
+            if(!allowed)
             {
                 // The ban image is only switched on here, never off.
                 selectItemsBanImg[i].gameObject.SetActive(true);

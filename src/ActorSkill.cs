@@ -39,8 +39,7 @@ public class ActorSkill : MonoBehaviour
                         // BulletGun destroys it.
                         if (BulletManager.instance == null)
                         {
-                            var bulletMGRObj = Resources.Load("CommonPrefabs/BulletManager");
-                            Instantiate(bulletMGRObj, Vector3.zero, Quaternion.identity, null);
+                            Instantiate(Resources.Load("CommonPrefabs/BulletManager"), Vector3.zero, Quaternion.identity, null);
                             // BulletManager.instance is read right after Instantiate, so it has to
                             // be set when the prefab wakes.
                             DontDestroyOnLoad(BulletManager.instance.transform.gameObject);
