@@ -69,7 +69,7 @@ public class NewUIActorMove : MonoBehaviour, IPointerUpHandler, IPointerDownHand
     }
 
     public void OnPointerDown (PointerEventData eventData) {
-        Vector3 temPos = eventData.position;
+        Vector3 pressPos = eventData.position;
         switch(type)
         {
             case ControllerMode.SliderStatic:
@@ -79,8 +79,8 @@ public class NewUIActorMove : MonoBehaviour, IPointerUpHandler, IPointerDownHand
                 controller_3.SetActive(true);
                 // The joystick appears under the touch, and that point becomes the origin for drag
                 // offsets.
-                controller_3.transform.position = temPos;
-                orginPos = temPos;
+                controller_3.transform.position = pressPos;
+                orginPos = pressPos;
                 break;
         }
     }
@@ -88,25 +88,25 @@ public class NewUIActorMove : MonoBehaviour, IPointerUpHandler, IPointerDownHand
     public void OnDrag (PointerEventData eventData) {
         // Only the joystick follows a drag; the slider takes its own.
         if (type != ControllerMode.RemoteSensing) return;
-        Vector2 temPos = Vector2.zero;
+        Vector2 offset = Vector2.zero;
         // 横向
         float _posX = eventData.position.x - orginPos.x;
         // The offset is limited to ±movementRange, 40 by default.
         _posX = Mathf.Clamp (_posX, -movementRange, movementRange);
-        temPos.x = _posX;
+        offset.x = _posX;
 
         if (PlayerController.Instance.actor.actorAniData.CurState == ActorState.Fly) {// 纵向
             float _posY = eventData.position.y - orginPos.y;
             _posY = Mathf.Clamp (_posY, -movementRange, movementRange);
-            temPos.y = _posY;
-            point.position = new Vector3 (orginPos.x + temPos.x, orginPos.y + temPos.y, orginPos.z);
+            offset.y = _posY;
+            point.position = new Vector3 (orginPos.x + offset.x, orginPos.y + offset.y, orginPos.z);
             // While flying, both axes are scaled to −1..1 and capped at unit length. An offset of
             // (40, 40) becomes (1, 1) and then about (0.707, 0.707).
-            temPos /= movementRange;
-            if (temPos.sqrMagnitude > 1)
-                temPos = temPos.normalized;
-            PlayerController.Instance.actor.StickX = temPos.x;
-            PlayerController.Instance.actor.StickY = temPos.y;
+            offset /= movementRange;
+            if (offset.sqrMagnitude > 1)
+                offset = offset.normalized;
+            PlayerController.Instance.actor.StickX = offset.x;
+            PlayerController.Instance.actor.StickY = offset.y;
         } else {
             point.position = new Vector3 (orginPos.x + _posX, orginPos.y, orginPos.z);
             // On the ground only x counts. An offset of 20 gives StickX 0.5.

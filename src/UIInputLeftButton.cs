@@ -40,7 +40,7 @@ public class UIInputLeftButton : MonoBehaviour, IPointerDownHandler, IPointerUpH
                         PlayerController.Instance.actor.StickX = -1;
                     else {
                         C2C_Actor_Brocast c2C_Actor_Brocast = new C2C_Actor_Brocast ();
-                        c2C_Actor_Brocast.Type = 15;
+                        c2C_Actor_Brocast.Type = (int)BrocastType.TetrisInput;
                         state = new RepeatedField<int> {
                             0
                         };
@@ -57,7 +57,7 @@ public class UIInputLeftButton : MonoBehaviour, IPointerDownHandler, IPointerUpH
                         PlayerController.Instance.actor.StickX = 1;
                     else {
                         C2C_Actor_Brocast c2C_Actor_Brocast = new C2C_Actor_Brocast ();
-                        c2C_Actor_Brocast.Type = 15;
+                        c2C_Actor_Brocast.Type = (int)BrocastType.TetrisInput;
                         state = new RepeatedField<int> {
                             1
                         };

@@ -44,7 +44,6 @@ public class UIInputRightButton : MonoBehaviour, IPointerDownHandler, IPointerUp
     }
 
     public void OnPointerDown (PointerEventData eventData) {
-        var type = this.type;
         switch (type) {
             case ButtonType.Top:
                 clickUp = true;
@@ -78,7 +77,7 @@ public class UIInputRightButton : MonoBehaviour, IPointerDownHandler, IPointerUp
                 C2C_Actor_Brocast c2C_Actor_Brocast = new C2C_Actor_Brocast ();
                 // Rotate sends type 15 with 2 and Fall sends it with 3. The left and right buttons
                 // use 0 and 1 with the same type.
-                c2C_Actor_Brocast.Type = 15;
+                c2C_Actor_Brocast.Type = (int)BrocastType.TetrisInput;
                 state = new RepeatedField<int> {
                     2
                 };
@@ -87,7 +86,7 @@ public class UIInputRightButton : MonoBehaviour, IPointerDownHandler, IPointerUp
                 break;
             case ButtonType.Fall:
                 C2C_Actor_Brocast c2C_Actor_Brocast1 = new C2C_Actor_Brocast ();
-                c2C_Actor_Brocast1.Type = 15;
+                c2C_Actor_Brocast1.Type = (int)BrocastType.TetrisInput;
                 state = new RepeatedField<int> {
                     3
                 };
