@@ -25,12 +25,12 @@ public class BtnWall : MonoBehaviour
     [Header("上下")]
     public bool vlSwitch;
 
-    protected Vector3 m_initialPos;
+    protected Vector3 m_initialScale;
 
     private void Awake()
     {
-        // Despite its name, this stores the starting localScale, which WallScale tweens back to.
-        m_initialPos = moveItem.transform.localScale;
+        // The starting localScale, which WallScale tweens back to.
+        m_initialScale = moveItem.transform.localScale;
     }
 
     private void OnTriggerEnter2D(Collider2D collider)
@@ -115,7 +115,7 @@ public class BtnWall : MonoBehaviour
         if (isBack & _need)
         {
             btn_On.SetActive(true);
-            moveItem.transform.DOScale(m_initialPos, scaleTime);
+            moveItem.transform.DOScale(m_initialScale, scaleTime);
         }
         else
         {

@@ -23,34 +23,34 @@ public class UILevelSwitch : BaseUI
         // A resetType outside 1 to 10 leaves promt with the text from the previous showing.
         switch (GameController.Instance.resetType)
         {
-            case 1:
+            case (int)ETModel.Result.TouchRed:
                 promt.text = "玩家被电击，重新开始关卡";
                 break;
-            case 2:
+            case (int)ETModel.Result.CountDown:
                 promt.text = "倒计时结束，重新开始关卡";
                 break;
-            case 3:
+            case (int)ETModel.Result.Restart:
                 promt.text = "所有玩家选择,重新开始关卡";
                 break;
-            case 4:
+            case (int)ETModel.Result.TouchButton:
                 promt.text = "玩家踩下按钮，重新开始关卡";
                 break;
-            case 5:
+            case (int)ETModel.Result.TouchWall:
                 promt.text = "玩家撞墙，重新开始关卡";
                 break;
-            case 6:
+            case (int)ETModel.Result.Tetris:
                 promt.text = "玩家无法移动方块，重新开始关卡";
                 break;
-            case 7:
+            case (int)ETModel.Result.Ball:
                 promt.text = "球全部消失，重新开始关卡";
                 break;
-            case 8:
+            case (int)ETModel.Result.OtherQuit:
                 promt.text = "玩家掉线，重新开始关卡";
                 break;
-            case 9:
+            case (int)ETModel.Result.RedLight:
                 promt.text = "有玩家红灯行走，重新开始关卡";
                 break;
-            case 10:
+            case (int)ETModel.Result.Monster:
                 promt.text = "有玩家被怪兽抓到，重新开始关卡";
                 break;
 

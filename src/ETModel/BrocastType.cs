@@ -1,7 +1,6 @@
 namespace ETModel
 {
-    // C2C_Actor_Brocast.Type. The members named in the code and the numbers it sends as literals
-    // (2, 7, 9, 10, 11, 15, 17, 18, 23, 25, and TrafficLightType.FallDrownRed = 27) share one space.
+    // C2C_Actor_Brocast.Type. These members and TrafficLightType.FallDrownRed = 27 share one space.
     public enum BrocastType
     {
         UseSkill = 1,
