@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 5: each row of the broadcast table, sent by the other player through the server, moves its
+// Each row of the broadcast table, sent by the other player through the server, moves its
 // receiver on this player's map; rows for objects the map lacks are ignored. Then the tetris rules.
 public class BroadcastTests : IDisposable
 {

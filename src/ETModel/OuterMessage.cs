@@ -1,7 +1,7 @@
 using Google.Protobuf.Collections;
 using ProtoBuf;
 
-// The messages between the client and the game server (shared/PROTOCOL.md), each with its opcode.
+// The messages between the client and the game server, each with its opcode.
 // Requests carry RpcId; responses carry RpcId, Error (0 = ok) and Message.
 namespace ETModel
 {

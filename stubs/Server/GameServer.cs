@@ -1,4 +1,4 @@
-// Plain stand-in for the game server: sessions, match queue and rooms over TCP (PROTOCOL.md),
+// Plain stand-in for the game server: sessions, match queue and rooms over TCP,
 // and the config folder served over HTTP, all on 127.0.0.1.
 using System;
 using System.Collections.Generic;
