@@ -102,8 +102,7 @@ internal class OppoADUnionBannerADMgr : CADManager<OppoADUnionBannerADMgr>
         {
             try
             {
-                bool result = HasCached();
-                UnityEngine.Debug.Log(result + " HasCached()");
+                UnityEngine.Debug.Log(HasCached() + " HasCached()");
                 if (HasCached())
                 {
 

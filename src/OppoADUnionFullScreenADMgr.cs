@@ -100,8 +100,7 @@ internal class OppoADUnionFullScreenADMgr : CADManager<OppoADUnionFullScreenADMg
         {
             try
             {
-                bool result = HasCached();
-                UnityEngine.Debug.Log(result + " HasFullScreenCached()");
+                UnityEngine.Debug.Log(HasCached() + " HasFullScreenCached()");
                 // Returns true only when a cached ad was handed to ShowFullScreen. Otherwise it
                 // starts a load and returns false, so the caller retries later.
                 if (HasCached())

@@ -9,7 +9,7 @@ internal class OppoADUnionInterstitialADMgr : CADManager<OppoADUnionInterstitial
 {
     private string APPID = "YOUR_APP_ID";
 
-    private string VIDEO_POSID = "YOUR_POS_ID";
+    private string POSID = "YOUR_POS_ID";
 
     private string _userId = "user123";
 
@@ -24,7 +24,7 @@ internal class OppoADUnionInterstitialADMgr : CADManager<OppoADUnionInterstitial
 
     public override void SetPOSID(string posID)
     {
-        VIDEO_POSID = posID;
+        POSID = posID;
     }
 
     public override EADStyle ADStyle => EADStyle.Interstitial;
@@ -81,8 +81,8 @@ internal class OppoADUnionInterstitialADMgr : CADManager<OppoADUnionInterstitial
         {
             try
             {
-                UnityEngine.Debug.Log("adLoadInterstitialAd: " + VIDEO_POSID);
-                _plugin.CallStatic("LoadInterstitial", VIDEO_POSID);
+                UnityEngine.Debug.Log("adLoadInterstitialAd: " + POSID);
+                _plugin.CallStatic("LoadInterstitial", POSID);
             }
             catch (Exception e)
             {
@@ -101,8 +101,7 @@ internal class OppoADUnionInterstitialADMgr : CADManager<OppoADUnionInterstitial
         {
             try
             {
-                bool result = HasCached();
-                UnityEngine.Debug.Log(result + " HasInterstitialCached()");
+                UnityEngine.Debug.Log(HasCached() + " HasInterstitialCached()");
                 // Returns true only when a cached ad went to ShowInterstitial. Otherwise it starts
                 // a load and returns false.
                 if (HasCached())
