@@ -103,23 +103,23 @@ namespace ETModel
         /// </summary>
         public static void SyncGamers(this GamerComponent self, MP2C_Actor_SyncPR_Ntt msg)
         {
-            var gamers = msg.GamerDatas;
-            for (var i = 0; i < gamers.Count; i++)
+            var gamerDatas = msg.GamerDatas;
+            for (var i = 0; i < gamerDatas.Count; i++)
             {
-                if(self.Get(gamers[i].UserID) == null)
+                if(self.Get(gamerDatas[i].UserID) == null)
                 {
                     continue;
                 }
 
                 // Only remote gamers take server pose data. The local player drives its own.
-                if (!self.Get(gamers[i].UserID).hasLocalControl)
+                if (!self.Get(gamerDatas[i].UserID).hasLocalControl)
                 {
-                    Gamer gamer = self.Get(gamers[i].UserID);
+                    Gamer gamer = self.Get(gamerDatas[i].UserID);
                     if (gamer == null)
                     {
                         continue;
                     }
-                    GamerSystem.SyncGamerData(gamer, gamers[i]);
+                    GamerSystem.SyncGamerData(gamer, gamerDatas[i]);
                 }
             }
         }
