@@ -16,7 +16,7 @@ public class ActorAnimator : MonoBehaviour
     private Rigidbody2D rigidbody2D;
     private BoxCollider2D collider2D;
 
-    private float gravity;
+    private float defaultGravityScale;
 
     [SerializeField]
     private GameObject ship;
@@ -28,7 +28,7 @@ public class ActorAnimator : MonoBehaviour
         animator = GetComponent<Animator>();
         // The prefab's gravity scale is kept so that leaving Fly, which sets gravity to 0, can
         // restore it.
-        gravity = rigidbody2D.gravityScale;
+        defaultGravityScale = rigidbody2D.gravityScale;
     }
 
     void Start()
@@ -169,7 +169,7 @@ public class ActorAnimator : MonoBehaviour
                 animator.SetBool("Normal", false);
                 break;
             case ActorState.Fly:
-                rigidbody2D.gravityScale = gravity;
+                rigidbody2D.gravityScale = defaultGravityScale;
                 animator.SetBool("Fly", false);
                 ship.SetActive(false);
                 break;

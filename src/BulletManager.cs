@@ -31,7 +31,7 @@ public class BulletManager : MonoBehaviour
         PlayerController.Instance.actor.GetComponentInChildren<Gun>().initColor = false;
         gamerCom = ETModel.Game.Scene.GetComponent<ETModel.GamerComponent>();
         playerCount = gamerCom.idGamers.Count;
-        StartCoroutine(Instance());
+        StartCoroutine(RegisterInstance());
         bullets = new Dictionary<int, GameObject>();
         // Child order sets the key: child i is the projectile of the player whose id is i, so
         // reordering children in the scene swaps players' projectiles.
@@ -379,7 +379,7 @@ public class BulletManager : MonoBehaviour
     /// On Bullet maps the singleton is set after 0.2 seconds and replaces any earlier one; on other
     /// maps it is set at once, only if none exists.
     /// </summary>
-    IEnumerator Instance()
+    IEnumerator RegisterInstance()
     {
         if (PlayerController.Instance.curMapconfig.MapType == ETModel.MapType.Bullet)
         {
@@ -393,6 +393,6 @@ public class BulletManager : MonoBehaviour
                 instance = this;
             }
         }
-        StopCoroutine(Instance());
+        StopCoroutine(RegisterInstance());
     }
 }

@@ -11,7 +11,7 @@ public class PlayerController : MonoBehaviour
 {
     public static PlayerController Instance;
 
-    private const float addValue = 0.2f;
+    private const float forwardCheckWidth = 0.2f;
 
     #region 成员变量
     [Header("移速")]
@@ -195,7 +195,7 @@ public class PlayerController : MonoBehaviour
         // The box is 0.05 narrower than the collider, so a wall touching the side does not count
         // as ground.
         isGround = Physics2D.OverlapBox(groundCheck.position, new Vector2(widthoffset * 2 - 0.05f, .1f), 0f, actor.jumpLayerMask);
-        canForward = Physics2D.OverlapBox(forwardCheck.position, new Vector2(addValue, heightoffset * 2 - addValue), 0f, actor.jumpLayerMask) || isGround;
+        canForward = Physics2D.OverlapBox(forwardCheck.position, new Vector2(forwardCheckWidth, heightoffset * 2 - forwardCheckWidth), 0f, actor.jumpLayerMask) || isGround;
 
         //被重力枪击中
         if (actor.isBeAttacked)
@@ -796,19 +796,19 @@ public class PlayerController : MonoBehaviour
         widthoffset = actor.boxCollider2D.size.x * Mathf.Abs(actor.transform.localScale.x) / 2f;
         heightoffset = actor.boxCollider2D.size.y * actor.transform.localScale.y / 2f;
 
-        RaycastHit2D hitr = Raycast(new Vector2(widthoffset, -heightoffset), Vector2.down, rayLength, actor.moveLayerMask);
-        RaycastHit2D hitl = Raycast(new Vector2(-widthoffset, -heightoffset), Vector2.down, rayLength, actor.moveLayerMask);
+        RaycastHit2D hitRight = Raycast(new Vector2(widthoffset, -heightoffset), Vector2.down, rayLength, actor.moveLayerMask);
+        RaycastHit2D hitLeft = Raycast(new Vector2(-widthoffset, -heightoffset), Vector2.down, rayLength, actor.moveLayerMask);
         // Both bottom corners are probed. The right one wins when both hit.
-        bool footHit = hitr || hitl;
-        if (hitr)
+        bool footHit = hitRight || hitLeft;
+        if (hitRight)
         {
             // boxVlCollider keeps its value between steps, but it is only read when a ray hit this
             // step.
-            boxVlCollider = hitr.collider;
+            boxVlCollider = hitRight.collider;
         }
-        else if (hitl)
+        else if (hitLeft)
         {
-            boxVlCollider = hitl.collider;
+            boxVlCollider = hitLeft.collider;
         }
 
         if (footHit)
