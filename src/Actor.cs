@@ -362,18 +362,18 @@ public class Actor : MonoBehaviour {
             new Vector2(gravityGunSprite.transform.position.x - m_rayDistance, gravityGunSprite.transform.position.y);
 
         // Mirrored to match UpdateFacing: -1 when facing right, 1 when facing left.
-        int type = faceRight ? -1 : 1;
+        int scale = faceRight ? -1 : 1;
         particle.layer = hasController ? 11 : 10;
         particle.SetActive(true);
         particle.transform.position = particlePos;
         particle.GetComponent<ParticleSystem>().startColor = GlobalData.Instance.colorsData[catColorId].bodyColor;
-        UpdateParticleScale(type);
+        UpdateParticleScale(scale);
         
     }
 
-    public void UpdateParticleScale(int type)
+    public void UpdateParticleScale(int scale)
     {
-        particle.transform.localScale = new Vector3(type, type, 1);
+        particle.transform.localScale = new Vector3(scale, scale, 1);
     }
 
     void FixedUpdate()

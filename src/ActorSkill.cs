@@ -8,10 +8,10 @@ public class ActorSkill : MonoBehaviour
 {
     private SkillType curSkill;
     private Actor actor;
-    float time = 0;
-    bool change = false;
-    private Color color_1 = new Color32(255, 102, 0, 255);
-    private Color color_2 = new Color32(0, 255, 51, 255);
+    float flashTimer = 0;
+    bool showOrange = false;
+    private Color orange = new Color32(255, 102, 0, 255);
+    private Color green = new Color32(0, 255, 51, 255);
 
     public SkillType CurSkill
     {
@@ -135,15 +135,15 @@ public class ActorSkill : MonoBehaviour
     {
         // Flashes between orange and green, switching roughly every 0.3 s. The switch happens on
         // the first frame after the timer passes 0.3 s.
-        if (time > 0.3f)
+        if (flashTimer > 0.3f)
         {
-            time = 0;
-            actor.UpdateColor(change ? color_1 : color_2);
-            change = !change;
+            flashTimer = 0;
+            actor.UpdateColor(showOrange ? orange : green);
+            showOrange = !showOrange;
         }
         else
         {
-            time += Time.deltaTime;
+            flashTimer += Time.deltaTime;
         }
     }
 }
