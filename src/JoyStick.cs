@@ -41,18 +41,18 @@ public class JoyStick : MonoBehaviour, IDragHandler, IPointerDownHandler, IPoint
 
     public void OnDrag(PointerEventData data)
     {
-        Vector3 newPos = Vector3.zero;
+        Vector3 offset = Vector3.zero;
         int deltaX = (int)(data.position.x - m_StartPos.x);
         // Each axis is clamped on its own, so the knob moves within a square. The diagonal length
         // is then capped by the normalizing in UpdateVirtualAxes.
         deltaX = Mathf.Clamp(deltaX, -MovementRange, MovementRange);
-        newPos.x = deltaX;
+        offset.x = deltaX;
 
         int deltaY = (int)(data.position.y - m_StartPos.y);
         deltaY = Mathf.Clamp(deltaY, -MovementRange, MovementRange);
-        newPos.y = deltaY;
+        offset.y = deltaY;
 
-        center.position = new Vector3(m_StartPos.x + newPos.x, m_StartPos.y + newPos.y, m_StartPos.z + newPos.z);
+        center.position = new Vector3(m_StartPos.x + offset.x, m_StartPos.y + offset.y, m_StartPos.z + offset.z);
         UpdateVirtualAxes(center.position);
     }
 

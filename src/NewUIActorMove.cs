@@ -19,7 +19,7 @@ public class NewUIActorMove : MonoBehaviour, IPointerUpHandler, IPointerDownHand
     private Vector3 orginPos;
 
     public float movementRange = 40f;
-    private ControllerMode type;
+    private ControllerMode controllerMode;
 
     private MapConfig map;
 
@@ -54,7 +54,7 @@ public class NewUIActorMove : MonoBehaviour, IPointerUpHandler, IPointerDownHand
     }
 
     public void OnPointerUp (PointerEventData eventData) {
-        switch (type) {
+        switch (controllerMode) {
             case ControllerMode.SliderStatic:
                 // Snapping to 1 fires onValueChanged, which sets StickX back to 0.
                 slider.value = 1;
@@ -70,7 +70,7 @@ public class NewUIActorMove : MonoBehaviour, IPointerUpHandler, IPointerDownHand
 
     public void OnPointerDown (PointerEventData eventData) {
         Vector3 pressPos = eventData.position;
-        switch(type)
+        switch(controllerMode)
         {
             case ControllerMode.SliderStatic:
 
@@ -87,18 +87,18 @@ public class NewUIActorMove : MonoBehaviour, IPointerUpHandler, IPointerDownHand
 
     public void OnDrag (PointerEventData eventData) {
         // Only the joystick follows a drag; the slider takes its own.
-        if (type != ControllerMode.RemoteSensing) return;
+        if (controllerMode != ControllerMode.RemoteSensing) return;
         Vector2 offset = Vector2.zero;
         // 横向
-        float _posX = eventData.position.x - orginPos.x;
+        float offsetX = eventData.position.x - orginPos.x;
         // The offset is limited to ±movementRange, 40 by default.
-        _posX = Mathf.Clamp (_posX, -movementRange, movementRange);
-        offset.x = _posX;
+        offsetX = Mathf.Clamp (offsetX, -movementRange, movementRange);
+        offset.x = offsetX;
 
         if (PlayerController.Instance.actor.actorAniData.CurState == ActorState.Fly) {// 纵向
-            float _posY = eventData.position.y - orginPos.y;
-            _posY = Mathf.Clamp (_posY, -movementRange, movementRange);
-            offset.y = _posY;
+            float offsetY = eventData.position.y - orginPos.y;
+            offsetY = Mathf.Clamp (offsetY, -movementRange, movementRange);
+            offset.y = offsetY;
             point.position = new Vector3 (orginPos.x + offset.x, orginPos.y + offset.y, orginPos.z);
             // While flying, both axes are scaled to −1..1 and capped at unit length. An offset of
             // (40, 40) becomes (1, 1) and then about (0.707, 0.707).
@@ -108,17 +108,17 @@ public class NewUIActorMove : MonoBehaviour, IPointerUpHandler, IPointerDownHand
             PlayerController.Instance.actor.StickX = offset.x;
             PlayerController.Instance.actor.StickY = offset.y;
         } else {
-            point.position = new Vector3 (orginPos.x + _posX, orginPos.y, orginPos.z);
+            point.position = new Vector3 (orginPos.x + offsetX, orginPos.y, orginPos.z);
             // On the ground only x counts. An offset of 20 gives StickX 0.5.
-            _posX /= movementRange;
-            PlayerController.Instance.actor.StickX = Mathf.Clamp (_posX, -1f, 1f);
+            offsetX /= movementRange;
+            PlayerController.Instance.actor.StickX = Mathf.Clamp (offsetX, -1f, 1f);
         }
     }
 
-    private void UpdateActorControllerPage(ControllerMode _type)
+    private void UpdateActorControllerPage(ControllerMode mode)
     {
-        type = _type;
-        switch (type) { 
+        controllerMode = mode;
+        switch (controllerMode) { 
             // Default hides every control and disables the slider.
             case ControllerMode.Default:
                 background.SetActive(false);
