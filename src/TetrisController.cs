@@ -118,9 +118,9 @@ public class TetrisController : Singleton<TetrisController> {
 
         // Destroy is deferred to the end of the frame, so removing holder children inside this
         // loop does not disturb it.
-        foreach (Transform childs in m_holder) {
-            if (childs.childCount <= 1) {
-                Destroy(childs.gameObject);
+        foreach (Transform shape in m_holder) {
+            if (shape.childCount <= 1) {
+                Destroy(shape.gameObject);
             }
         }
 
@@ -136,13 +136,11 @@ public class TetrisController : Singleton<TetrisController> {
     }
 
     public bool IsValidMap(Transform t) {
-        foreach (Transform childs in t) {
-            if (childs.CompareTag("Tetris")) {
-                Vector2 cell = Utils.Round(childs.position);
+        foreach (Transform child in t) {
+            if (child.CompareTag("Tetris")) {
+                Vector2 cell = Utils.Round(child.position);
 
-                var insideMap = IsInsideMap(cell);
-
-                if (insideMap.Equals(false)) {
+                if (IsInsideMap(cell).Equals(false)) {
                     return false;
                 }
 
@@ -156,11 +154,11 @@ public class TetrisController : Singleton<TetrisController> {
     }
 
     public void PlaceShape(Transform t) {
-        foreach (Transform childs in t) {
-            if (childs.CompareTag("Tetris")) {
-                Vector2 cell = Utils.Round(childs.position);
+        foreach (Transform child in t) {
+            if (child.CompareTag("Tetris")) {
+                Vector2 cell = Utils.Round(child.position);
 
-                map[(int)cell.x, (int)cell.y] = childs;
+                map[(int)cell.x, (int)cell.y] = child;
             }
         }
 
@@ -180,11 +178,11 @@ public class TetrisController : Singleton<TetrisController> {
             }
         }
 
-        foreach (Transform childs in t) {
-            if (childs.CompareTag("Tetris")) {
-                Vector2 cell = Utils.Round(childs.position);
+        foreach (Transform child in t) {
+            if (child.CompareTag("Tetris")) {
+                Vector2 cell = Utils.Round(child.position);
 
-                temp[(int)cell.x, (int)cell.y] = childs;
+                temp[(int)cell.x, (int)cell.y] = child;
             }
         }
     }
@@ -193,13 +191,11 @@ public class TetrisController : Singleton<TetrisController> {
     /// Checks only against other moving shapes; cells held by this shape's own blocks pass.
     /// </summary>
     public bool IsValidShape(Transform t) {
-        foreach (Transform childs in t) {
-            if (childs.CompareTag("Tetris")) {
-                Vector2 cell = Utils.Round(childs.position);
+        foreach (Transform child in t) {
+            if (child.CompareTag("Tetris")) {
+                Vector2 cell = Utils.Round(child.position);
 
-                var insideMap = IsInsideMap(cell);
-
-                if (insideMap.Equals(false)) {
+                if (IsInsideMap(cell).Equals(false)) {
                     return false;
                 }
 
