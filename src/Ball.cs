@@ -43,7 +43,7 @@ public class Ball : MonoBehaviour
 
     private CircleCollider2D circle2D;
 
-    private bool isFirstTimes;
+    private bool isBeforeFirstHit;
 
     private bool isDead = false;
 
@@ -55,7 +55,7 @@ public class Ball : MonoBehaviour
 
     private float slowTimer = 0;
 
-    private float times;
+    private float sameCatHits;
 
     private GamerComponent gamer;
     private int collisionObjectId;
@@ -84,7 +84,7 @@ public class Ball : MonoBehaviour
         rigid = GetComponent<Rigidbody2D>();
         rigid.velocity = Vector2.zero;
         initialPosition = transform.position;
-        isFirstTimes = true;
+        isBeforeFirstHit = true;
         bricks = GameObject.Find("Bricks").GetComponent<Bricks>();
     }
 
@@ -92,7 +92,7 @@ public class Ball : MonoBehaviour
     {
         if (gamer.IsHost())
         {
-            if (isFirstTimes == false)
+            if (isBeforeFirstHit == false)
             {
                 // sqrMagnitude below 16 means a speed below 4. Slow time adds up over fixed steps,
                 // and after 0.2 s the ball is given its stored velocity again, because Reflect
@@ -120,7 +120,7 @@ public class Ball : MonoBehaviour
     private void OnCollisionEnter2D(Collision2D collision)
     {
 
-        isFirstTimes = false;
+        isBeforeFirstHit = false;
 
         if (collision.transform.gameObject.layer == 11) //碰到手
         {
@@ -135,16 +135,16 @@ public class Ball : MonoBehaviour
             // lastCollisionObjectId updates on exit.
             if (collisionObjectId != lastCollisionObjectId)
             {
-                times = 0;
+                sameCatHits = 0;
                 SetBallVelocity(collision.transform.position, collision.contacts[0].normal);
             }
             else
             {
-                times = times + 1;
-                if (times > 1)
+                sameCatHits = sameCatHits + 1;
+                if (sameCatHits > 1)
                 {
                     SetBallVelocity(collision.transform.position, collision.contacts[0].normal);
-                    times = 0;
+                    sameCatHits = 0;
                 }
             }
         }
