@@ -22,15 +22,15 @@ public class BaseBox : MonoBehaviour
         numberBoxHlDics = new Dictionary<int, NumberBoxHl>();
         numberBoxVlDics = new Dictionary<int, NumberBoxVl>();
 
-        List<NumberBoxVl> _vltList = new List<NumberBoxVl>(GetComponentsInChildren<NumberBoxVl>(true));
-        foreach (var vl in _vltList) //竖版
+        List<NumberBoxVl> vlBoxes = new List<NumberBoxVl>(GetComponentsInChildren<NumberBoxVl>(true));
+        foreach (var vl in vlBoxes) //竖版
         {
             numberBoxVlDics.Add(i++, vl);
         }
 
         i = 0;
-        List<NumberBoxHl> _hltList = new List<NumberBoxHl>(GetComponentsInChildren<NumberBoxHl>(true));
-        foreach (var hl in _hltList) //横板
+        List<NumberBoxHl> hlBoxes = new List<NumberBoxHl>(GetComponentsInChildren<NumberBoxHl>(true));
+        foreach (var hl in hlBoxes) //横板
         {
             numberBoxHlDics.Add(i++, hl);
         }
@@ -39,11 +39,11 @@ public class BaseBox : MonoBehaviour
 
     public int GetNumberBoxHlIndex(NumberBoxHl numberBoxHl)
     {
-        foreach (var dic in numberBoxHlDics)
+        foreach (var entry in numberBoxHlDics)
         {
-            if (dic.Value == numberBoxHl)
+            if (entry.Value == numberBoxHl)
             {
-                return dic.Key;
+                return entry.Key;
             }
         }
         // A box not in the map also yields 0, the same as the first box.
@@ -55,11 +55,11 @@ public class BaseBox : MonoBehaviour
     /// </summary>
     public int ContainActor(Actor actor)
     {
-        foreach (var dic in numberBoxHlDics)
+        foreach (var entry in numberBoxHlDics)
         {
-            if (dic.Value.ContainActor(actor))
+            if (entry.Value.ContainActor(actor))
             {
-                return dic.Key;
+                return entry.Key;
             }
         }
         return -1;
@@ -71,11 +71,11 @@ public class BaseBox : MonoBehaviour
     /// </summary>
     public int ContainAcotrVl(Actor actor)
     {
-        foreach (var dic in numberBoxVlDics)
+        foreach (var entry in numberBoxVlDics)
         {
-            if (dic.Value.ContainActor(actor))
+            if (entry.Value.ContainActor(actor))
             {
-                return dic.Key;
+                return entry.Key;
             }
         }
         return -1;
@@ -83,11 +83,11 @@ public class BaseBox : MonoBehaviour
 
     public int GetNumberBoxVlIndex(NumberBoxVl numberBoxVl)
     {
-        foreach (var dic in numberBoxVlDics)
+        foreach (var entry in numberBoxVlDics)
         {
-            if (dic.Value == numberBoxVl)
+            if (entry.Value == numberBoxVl)
             {
-                return dic.Key;
+                return entry.Key;
             }
         }
         // A box not in the map also yields 0, the same as the first box.

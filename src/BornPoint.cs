@@ -16,10 +16,10 @@ public class BornPoint : MonoBehaviour
     private void Awake()
     {
         BornPoint.s_Instance = this;
-        foreach (Transform _transform in bornPoints)
+        foreach (Transform point in bornPoints)
         {
             // The markers are hidden, and only their positions are used.
-            _transform.gameObject.SetActive(false);
+            point.gameObject.SetActive(false);
         }
     }
 

@@ -14,9 +14,9 @@ public class BtnCountDown : MonoBehaviour
         int i = 0;
         // Without the includeInactive flag, only active colliders get keys, numbered from 0 in
         // hierarchy order.
-        var boxCollider2D = GetComponentsInChildren<BoxCollider2D>();
+        var colliders = GetComponentsInChildren<BoxCollider2D>();
         btnDics = new Dictionary<int, BoxCollider2D>();
-        foreach (var item in boxCollider2D)
+        foreach (var item in colliders)
         {
             btnDics.Add(i++, item);
         }

@@ -31,11 +31,11 @@ public class CollectionGold : MonoBehaviour
     void Start()
     {
         int i = 0;
-        SpriteRenderer[] goldsprite = GetComponentsInChildren<SpriteRenderer>(true);
+        SpriteRenderer[] goldSprites = GetComponentsInChildren<SpriteRenderer>(true);
         // The target counts every child sprite, inactive ones included.
-        goldCount = goldsprite.Length;
+        goldCount = goldSprites.Length;
         goldSpriteDic = new Dictionary<int, SpriteRenderer>();
-        foreach (SpriteRenderer item in goldsprite)
+        foreach (SpriteRenderer item in goldSprites)
         {
             goldSpriteDic.Add(i++, item);
         }

@@ -27,22 +27,22 @@ public class FallGround : MonoBehaviour
         rb = GetComponent<Rigidbody2D>();
         // GetComponentsInChildren also returns a Rigidbody2D on this object, which then takes
         // index 0.
-        Rigidbody2D[] fallGround = GetComponentsInChildren<Rigidbody2D>(true);
+        Rigidbody2D[] bodies = GetComponentsInChildren<Rigidbody2D>(true);
         fallGroundDic = new Dictionary<int, Rigidbody2D>();
         int i = 0;
-        foreach (Rigidbody2D rig in fallGround)
+        foreach (Rigidbody2D body in bodies)
         {
-            fallGroundDic.Add(i++, rig);
+            fallGroundDic.Add(i++, body);
         }
     }
 
-    public int GetFallGroundIndex(Rigidbody2D _rig)
+    public int GetFallGroundIndex(Rigidbody2D body)
     {
-        foreach (var rig in fallGroundDic)
+        foreach (var entry in fallGroundDic)
         {
-            if (rig.Value == _rig)
+            if (entry.Value == body)
             {
-                return rig.Key;
+                return entry.Key;
             }
         }
         // A body that is not found maps to 0.
