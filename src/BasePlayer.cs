@@ -33,8 +33,8 @@ public class BasePlayer : MonoBehaviour
     /// <summary>
     /// The index must be inside the list, or this throws.
     /// </summary>
-    public void PlayerScale(int index, bool isDo, Actor actor)
+    public void PlayerScale(int index, bool isExit, Actor actor)
     {
-        _btnPlayerList[index].PlayerScale(isDo, actor);
+        _btnPlayerList[index].PlayerScale(isExit, actor);
     }
 }

@@ -56,9 +56,9 @@ public class BtnPlayer : MonoBehaviour
     /// true removes the actor and resets its scale to 1; the button lights again only once no actor
     /// remains. false lists the actor once and applies playerSize.
     /// </summary>
-    public void PlayerScale(bool isDo, Actor _actor)
+    public void PlayerScale(bool isExit, Actor _actor)
     {
-        if (isDo)
+        if (isExit)
         {
             if (actors.Contains(_actor))
             {

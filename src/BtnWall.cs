@@ -108,11 +108,11 @@ public class BtnWall : MonoBehaviour
         }
     }
 
-    public void WallScale(bool _need)
+    public void WallScale(bool goBack)
     {
-        // The wall returns to its starting scale only when isBack and _need are both true. Any
+        // The wall returns to its starting scale only when isBack and goBack are both true. Any
         // other call sets it to wallSize, so a wall with isBack false never returns.
-        if (isBack & _need)
+        if (isBack & goBack)
         {
             btn_On.SetActive(true);
             moveItem.transform.DOScale(m_initialScale, scaleTime);

@@ -34,8 +34,7 @@ public class Electricity : MonoBehaviour
     {
         if (!open) return;
 
-        PlayerController player = PlayerController.Instance;
-        if (player.IsInvincible)
+        if (PlayerController.Instance.IsInvincible)
         {
             return;
         }
