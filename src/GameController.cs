@@ -219,8 +219,7 @@ public class GameController : MonoBehaviour
 
     private void StartVote(int count)
     {
-        var mapType = curMapConfig.MapType;
-        if (mapType == MapType.Connect)
+        if (curMapConfig.MapType == MapType.Connect)
             return;
         // Votes open on the 5th, 8th and 10th failure only, and never on Connect maps.
         switch (count)
