@@ -59,12 +59,12 @@ public class BaseActivity : BaseUI {
                     button = btn;
                 } else {
                     Button[] buttons=panel.GetComponentsInChildren<Button>(true);
-                    foreach (Button _b in buttons) {
+                    foreach (Button candidate in buttons) {
                         // The first button tagged "CloseButton" advances the queue when clicked.
-                        if (_b.CompareTag ("CloseButton")) {
-                            button = _b;
-                            _b.onClick.AddListener(DestroyMe);
-                            showedObjets.Add (panel, _b);
+                        if (candidate.CompareTag ("CloseButton")) {
+                            button = candidate;
+                            candidate.onClick.AddListener(DestroyMe);
+                            showedObjets.Add (panel, candidate);
                             break;
                         }
                     }                    

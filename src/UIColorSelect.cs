@@ -91,10 +91,10 @@ public class UIColorSelect : BaseUI
         int preId = gameComp.myGamer.actor.catColorId;
         gameComp.myGamer.actor.SetColor(id);
         //发送消息
-        C2C_Actor_ChangeColor msgs = new C2C_Actor_ChangeColor();
-        msgs.UserID = gameComp.myGamer.UserID;
-        msgs.ColorId = id;
-        SessionComponent.Instance.Session.Send(msgs);
+        C2C_Actor_ChangeColor changeMsg = new C2C_Actor_ChangeColor();
+        changeMsg.UserID = gameComp.myGamer.UserID;
+        changeMsg.ColorId = id;
+        SessionComponent.Instance.Session.Send(changeMsg);
 
         ChangeColor(preId, id);
     }
@@ -118,14 +118,14 @@ public class UIColorSelect : BaseUI
         switch (msg)
         {
             case MsgType.ChangeColor:
-                C2C_Actor_ChangeColor data = body as C2C_Actor_ChangeColor;
+                C2C_Actor_ChangeColor changeMsg = body as C2C_Actor_ChangeColor;
                 // Our own change is skipped because OnClick already applied it.
-                if (data.UserID != gameComp.myGamer.UserID)
+                if (changeMsg.UserID != gameComp.myGamer.UserID)
                 {
                     //他人选中颜色发生变化
-                    Gamer gamer = gameComp.Get(data.UserID);
+                    Gamer gamer = gameComp.Get(changeMsg.UserID);
                     int preId = gamer.actor.catColorId;
-                    int newId = data.ColorId;
+                    int newId = changeMsg.ColorId;
                     gamer.actor.SetColor(newId);
 
                     ChangeColor(preId, newId, false);

@@ -200,7 +200,7 @@ public class UIEnd : BaseActivity
     }
     async ETVoid CancelMatchMessage()
     {
-        C2MH_CancleMatch Mh_Cancle = new C2MH_CancleMatch();
-        await SessionComponent.Instance.Session.Call(Mh_Cancle);
+        C2MH_CancleMatch request = new C2MH_CancleMatch();
+        await SessionComponent.Instance.Session.Call(request);
     }
 }

@@ -23,7 +23,7 @@ public class UIHomePage : BaseActivity
     public Text version;
 
     private TipContent.TipData tipData;
-    private Sprite sprite;
+    private Sprite originalSprite;
     [SerializeField] private Image startMatchImg;
 
     void Awake()
@@ -72,7 +72,7 @@ public class UIHomePage : BaseActivity
         MsgFacade.DeRegister(this);
     }
 
-    public void OnClick(GameObject gameObject)
+    public void OnClick(GameObject button)
     {
         // While a match is running, every other home button only shows a tip.
         if (isMatch)
@@ -82,7 +82,7 @@ public class UIHomePage : BaseActivity
             return;
         }
 
-        switch (gameObject.name)
+        switch (button.name)
         {
             case "Btn_Shop":
                 UIManager.Instance.ShowUI("Shop", false);
@@ -163,7 +163,7 @@ public class UIHomePage : BaseActivity
 
 
         // The current sprite is kept so CancelMatch can put it back.
-        sprite = startMatchImg.sprite;
+        originalSprite = startMatchImg.sprite;
         startMatchImg.sprite = Resources.Load<Sprite>("Ohter/StartMatchImage");
         InvokeRepeating("UpdateMatch", 0, 1);
     }
@@ -181,7 +181,7 @@ public class UIHomePage : BaseActivity
         time = 0;
         isMatch = false;
         matchTxt.text = "";
-        startMatchImg.sprite = sprite;
+        startMatchImg.sprite = originalSprite;
     }
 
     async ETVoid CancelMatchMessage()

@@ -19,8 +19,8 @@ public class UIManager : MonoBehaviour, MsgRegister
         UIManager.Instance = this;
         allUiDict = new Dictionary<string, BaseUI>();
 
-        List<BaseUI> hasUIObject = new List<BaseUI>(GetComponentsInChildren<BaseUI>(true));
-        foreach (BaseUI item in hasUIObject)
+        List<BaseUI> panels = new List<BaseUI>(GetComponentsInChildren<BaseUI>(true));
+        foreach (BaseUI item in panels)
         {
             // When two panels share a name, the one found last wins.
             allUiDict[item.gameObject.name] = item;

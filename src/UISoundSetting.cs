@@ -25,8 +25,8 @@ public class UISoundSetting : BaseUI
         bgmSlider.onValueChanged.RemoveAllListeners();
         soundSlider.onValueChanged.RemoveAllListeners();
         // The handlers read the slider value rather than the argument.
-        bgmSlider.onValueChanged.AddListener((float a) => { SliderValueChange(true); });
-        soundSlider.onValueChanged.AddListener((float a) => { SliderValueChange(false); });
+        bgmSlider.onValueChanged.AddListener((float value) => { SliderValueChange(true); });
+        soundSlider.onValueChanged.AddListener((float value) => { SliderValueChange(false); });
 
         m_tipData = new TipContent.TipData();
     }
