@@ -32,19 +32,19 @@ public class CannonPot : Singleton<CannonPot>
     /// Launch force starts at 40 and grows by 10 per hit, so the three shots are pushed with 40, 50
     /// and 60.
     /// </summary>
-    protected int m_potSpeed = 40;
-    protected int m_potSpeedAdd = 10;
+    protected int m_potForce = 40;
+    protected int m_potForceAdd = 10;
     protected int m_potCount;
     protected bool isKeyInstantiate;
 
-    protected int m_tempSpeed;
+    protected int m_startForce;
 
     protected override void Awake()
     {
         base.Awake();
         m_bcoll = GetComponent<BoxCollider2D>();
         m_gamer = ETModel.Game.Scene.GetComponent<ETModel.GamerComponent>();
-        m_tempSpeed = m_potSpeed;
+        m_startForce = m_potForce;
     }
     // Start is called before the first frame update
     void Start()
@@ -83,7 +83,7 @@ public class CannonPot : Singleton<CannonPot>
         if (m_gamer.IsHost())
         {
             // Only the host applies force; clients move the shot from broadcast positions.
-            m_tempCanno.GetComponent<Rigidbody2D>().AddForce(new Vector2(-m_potSpeed, 0));
+            m_tempCanno.GetComponent<Rigidbody2D>().AddForce(new Vector2(-m_potForce, 0));
         }
     }
     /// <summary>
@@ -98,10 +98,10 @@ public class CannonPot : Singleton<CannonPot>
     //创建码子
     public void SyncCannoCreate()
     {
-        // Resets the hit count and the force (back to 40 via m_tempSpeed), then replaces the
+        // Resets the hit count and the force (back to 40 via m_startForce), then replaces the
         // current shot.
         m_potCount = 0;
-        m_potSpeed = m_tempSpeed;
+        m_potForce = m_startForce;
         m_tempCanno.GetComponent<Animator>().enabled = true;
         m_tempCanno.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
         DOTween.Sequence().AppendInterval(0.5f).OnComplete(() =>
@@ -155,7 +155,7 @@ public class CannonPot : Singleton<CannonPot>
     public void SyncCannoDestory()
     {
         m_potCount++;
-        m_potSpeed += m_potSpeedAdd;
+        m_potForce += m_potForceAdd;
         // The shot is frozen and animated for 0.5 seconds before it is destroyed.
         m_tempCanno.GetComponent<Animator>().enabled = true;
         m_tempCanno.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;

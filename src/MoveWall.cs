@@ -29,7 +29,7 @@ public class MoveWall : MonoBehaviour
     private bool isTop;
     private float topy;
     private float bottomy;
-    protected float m_tempSpeed;
+    protected float m_baseSpeed;
 
     protected Rigidbody2D m_rb;
 
@@ -55,7 +55,7 @@ public class MoveWall : MonoBehaviour
                 bottomy = m_bottom.position.y;
                 // Only vertical mode saves the base speed, because VlMove restores it after
                 // slowing near an end.
-                m_tempSpeed = wallSpeed;
+                m_baseSpeed = wallSpeed;
                 break;
         }
 
@@ -159,7 +159,7 @@ public class MoveWall : MonoBehaviour
         }
         else
         {
-            wallSpeed = m_tempSpeed;
+            wallSpeed = m_baseSpeed;
         }
 
     }

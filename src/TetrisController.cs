@@ -5,7 +5,7 @@ using GlobalMessage;
 
 /// <summary>
 /// Runs the shared board: one falling shape per actor, settled blocks in map, moving blocks in
-/// temp, and a countdown of rows left to clear.
+/// moving, and a countdown of rows left to clear.
 /// </summary>
 public class TetrisController : Singleton<TetrisController> {
     [SerializeField]
@@ -50,7 +50,7 @@ public class TetrisController : Singleton<TetrisController> {
     /// Holds the blocks of shapes still moving, so shapes of different actors can be kept from
     /// overlapping.
     /// </summary>
-    protected Transform[,] temp = new Transform[k_maxColumns, k_maxRows];
+    protected Transform[,] moving = new Transform[k_maxColumns, k_maxRows];
 
     protected override void Awake() {
         base.Awake();
@@ -172,8 +172,8 @@ public class TetrisController : Singleton<TetrisController> {
     public void UpdateShape(Transform t) {
         for (int y = 0; y < k_maxRows; y++) {
             for (int x = 0; x < k_maxColumns; x++) {
-                if (temp[x, y] != null && (temp[x, y].parent).Equals(t)) {
-                    temp[x, y] = null;
+                if (moving[x, y] != null && (moving[x, y].parent).Equals(t)) {
+                    moving[x, y] = null;
                 }
             }
         }
@@ -182,7 +182,7 @@ public class TetrisController : Singleton<TetrisController> {
             if (child.CompareTag("Tetris")) {
                 Vector2 cell = Utils.Round(child.position);
 
-                temp[(int)cell.x, (int)cell.y] = child;
+                moving[(int)cell.x, (int)cell.y] = child;
             }
         }
     }
@@ -199,8 +199,8 @@ public class TetrisController : Singleton<TetrisController> {
                     return false;
                 }
 
-                if (temp[(int)cell.x, (int)cell.y] != null &&
-                    !(temp[(int)cell.x, (int)cell.y].parent).Equals(t)) {
+                if (moving[(int)cell.x, (int)cell.y] != null &&
+                    !(moving[(int)cell.x, (int)cell.y].parent).Equals(t)) {
                     return false;
                 }
             }
@@ -226,7 +226,7 @@ public class TetrisController : Singleton<TetrisController> {
         for (int x = 0; x < k_maxColumns; x++) {
             Destroy(map[x, row].gameObject);
             map[x, row] = null;
-            temp[x, row] = null;
+            moving[x, row] = null;
         }
     }
 
@@ -235,8 +235,8 @@ public class TetrisController : Singleton<TetrisController> {
         for (int y = row; y < k_maxRows; y++) {
             for (int x = 0; x < k_maxColumns; x++) {
                 if (map[x, y] != null) {
-                    temp[x, y - 1] = temp[x, y];
-                    temp[x, y] = null;
+                    moving[x, y - 1] = moving[x, y];
+                    moving[x, y] = null;
                     map[x, y - 1] = map[x, y];
                     map[x, y] = null;
                     (map[x, y - 1]).position += new Vector3(0, -1, 0);
