@@ -98,7 +98,7 @@ public class UmengSDKHost : MonoBehaviour
     public static void StartLevel(string levelName)
     {
         // Null or empty level names are dropped, as in FinishLevel and FailLevel.
-        if (ins != null && ins != null && ins.hasRun && !string.IsNullOrEmpty(levelName))
+        if (ins != null && ins.hasRun && !string.IsNullOrEmpty(levelName))
         {
             Umeng.GA.StartLevel(levelName);
         }
@@ -106,7 +106,7 @@ public class UmengSDKHost : MonoBehaviour
 
     public static void FinishLevel(string levelName)
     {
-        if (ins != null && ins != null && ins.hasRun && !string.IsNullOrEmpty(levelName))
+        if (ins != null && ins.hasRun && !string.IsNullOrEmpty(levelName))
         {
             Umeng.GA.FinishLevel(levelName);
         }
@@ -114,7 +114,7 @@ public class UmengSDKHost : MonoBehaviour
 
     public static void FailLevel(string levelName)
     {
-        if (ins != null && ins != null && ins.hasRun && !string.IsNullOrEmpty(levelName))
+        if (ins != null && ins.hasRun && !string.IsNullOrEmpty(levelName))
         {
             Umeng.GA.FailLevel(levelName);
         }
