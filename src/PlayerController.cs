@@ -151,7 +151,7 @@ public class PlayerController : MonoBehaviour
         springK = gravitForce / (2.5f * 6.3f);
         // Offsets the pull so that it is zero at the slack length. With k near 0.623 this is about
         // -3.89.
-        springA = -6.25f * springK;
+        springA = -springDistancSqr * springK;
 
         groundCheck = new GameObject("GroundCheck").transform;
         forwardCheck = new GameObject("ForwardCheck").transform;
